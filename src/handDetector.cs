@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class handDetector : MonoBehaviour
+{
+
+
+	
+	
+	public bool isColliding;
+	
+	
+	RaycastHit hit;
+
+	void OnTriggerStay()
+	{
+		isColliding = true;
+	}
+	
+	void OnTriggerExit()
+	{
+		isColliding = false;
+	}
+}
