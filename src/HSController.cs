@@ -20,7 +20,7 @@ public class HSController : MonoBehaviour {
 	public static bool isDoneGenerating= false;
 
 	/// <summary>
-	/// Holds the raw text of the latest download response.
+	/// Holds the raw text of the latest forest download response.
 	/// </summary>
 	public string compiledCoords = "";
 	
@@ -309,8 +309,8 @@ public class HSController : MonoBehaviour {
 			
 		}else {
 			Debug.Log(hs_get_trails.text);
-			compiledCoords = hs_get_trails.text;
-			coordsAsStringsArray_trails = compiledCoords.Split("\n\r".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+			compiledCoords_trails = hs_get_trails.text;
+			coordsAsStringsArray_trails = compiledCoords_trails.Split("\n\r".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 			
 			generateWorld genscript = GetComponent<generateWorld>();	
 			foreach (string _coord in coordsAsStringsArray_trails)
@@ -351,12 +351,12 @@ public class HSController : MonoBehaviour {
 		}else {
 			Debug.Log(hs_get.text);
 			compiledCoords_bodies = hs_get.text;
-			coordsAsStringsArray = compiledCoords_bodies.Split("\n\r".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+			coordsAsStringsArray_bodies = compiledCoords_bodies.Split("\n\r".ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
 			
 			generateWorld genscript = GetComponent<generateWorld>();
 			List<Vector3> listPos = new List<Vector3>();
 			
-			foreach (string _coord in coordsAsStringsArray)
+			foreach (string _coord in coordsAsStringsArray_bodies)
 			{	
 				// Unlike trails, a malformed line here still spawns a body at the origin.
 				genscript.spawnCorpse(translateStringToVector3(_coord));
