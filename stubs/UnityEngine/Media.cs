@@ -82,7 +82,9 @@ namespace UnityEngine
 	{
 		public bool enableEmission = true;
 		public float playbackSpeed = 1;
+		public bool playOnAwake = true;
 		internal float startLifetime = 5;
+		internal bool awake;
 		bool playing, paused, alive;
 		float stoppedAt;
 

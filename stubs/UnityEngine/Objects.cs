@@ -172,6 +172,8 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
+		public T[] GetComponents<T>() { return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)(object)c).ToArray(); }
+
 		// Calls the named method on every behaviour of an active object, with or without the value.
 		public void SendMessage(string methodName, object value = null)
 		{
@@ -365,6 +367,9 @@ namespace UnityEngine
 			get { return parentTransform; }
 			set
 			{
+				// As in Unity, a transform cannot become a child of itself or of its descendants.
+				for (Transform t = value; !IsNull(t); t = t.parentTransform)
+					if (t == this) { Debug.Log("Cannot make " + name + " a child of itself or of its descendants"); return; }
 				Vector3 pos = position, scale = lossyScale;
 				Quaternion rot = rotation;
 				SetParentRaw(IsNull(value) ? null : value);
