@@ -262,7 +262,6 @@ public static class Levels
 
 	static void Game()
 	{
-		named.Clear();
 		Host.AnimationEvent("wakeUpNow", 1.0f, "wakeUp");
 		Host.AnimationEvent("wakeUpNow", 2.5f, "unFreeze");
 		Host.AnimationEvent("accepted", 1.0f, "releaseHelmet");
@@ -285,6 +284,7 @@ public static class Levels
 			Renderer(Make("flower 1", g.transform, 0.5f), Mat("chill flower"));
 			Renderer(Make("flower 2", g.transform, -0.5f), Mat("chill flower"));
 		});
+		named.Clear();
 
 		// The terrain: a grid whose local z turns up, displaced once by displaceVertices.
 		GameObject terrain = Make("terrain");
@@ -376,8 +376,8 @@ public static class Levels
 		Make("HEADLOOKAT_TARGET", pathfinder.transform, 0, 0.7f, 8);
 		Make("lookAtIntro", spawn.transform, 0, -1.3f, 10);
 
-		// The character, its feet at local y -1 under the pathfinder.
-		GameObject character = Make("character", pathfinder.transform, 0, -1, 0);
+		// The character at the pathfinder's pivot, the middle of the body; its feet are 1 below.
+		GameObject character = Make("character", pathfinder.transform);
 		animControl anim = character.AddComponent<animControl>();
 		character.AddComponent<Animator>();
 		character.AddComponent<AudioSource>();
@@ -391,17 +391,17 @@ public static class Levels
 		anim.removeHelmet = Clip("remove helmet", 1.5f);
 		anim.helmetAlarm = Clip("helmet alarm", 1);
 
-		GameObject footprints = Make("footprints", character.transform);
+		GameObject footprints = Make("footprints", character.transform, 0, -1, 0);
 		Particles(footprints, false, true);
 		footprints.AddComponent<recordFootstepsPositions>();
-		GameObject head = Make("head", character.transform, 0, 1.7f, 0);
+		GameObject head = Make("head", character.transform, 0, 0.7f, 0);
 		head.AddComponent<headLookAt>();
-		Make("HEADLOOKAT_ref", character.transform, 0, 1.7f, 0);
-		GameObject bust = Make("bust", character.transform, 0, 1.2f, 0);
+		Make("HEADLOOKAT_ref", character.transform, 0, 0.7f, 0);
+		GameObject bust = Make("bust", character.transform, 0, 0.2f, 0);
 		bust.AddComponent<dynamicBustTorque>().rootPlayer = pathfinder.transform;
 		handDetector[] hands = new handDetector[3];
 		string[] handNames = { "hand_R", "hand_L", "head bump" };
-		Vector3[] handPlaces = { new Vector3(0.5f, 1, 0.1f), new Vector3(-0.5f, 1, 0.1f), new Vector3(0, 1.9f, 0.5f) };
+		Vector3[] handPlaces = { new Vector3(0.5f, 0, 0.1f), new Vector3(-0.5f, 0, 0.1f), new Vector3(0, 0.9f, 0.5f) };
 		for (int i = 0; i < 3; i++)
 		{
 			GameObject h = Make(handNames[i], character.transform, handPlaces[i].x, handPlaces[i].y, handPlaces[i].z);
@@ -414,9 +414,9 @@ public static class Levels
 		ik.rightHandObj = hands[0];
 		ik.leftHandObj = hands[1];
 		ik.lookObj = head.transform;
-		GameObject footL = Make("foot target L", character.transform, -0.15f, 0, 0);
+		GameObject footL = Make("foot target L", character.transform, -0.15f, -1, 0);
 		footL.AddComponent<footTargetReplace>();
-		GameObject footR = Make("foot target R", character.transform, 0.15f, 0, 0);
+		GameObject footR = Make("foot target R", character.transform, 0.15f, -1, 0);
 		footR.AddComponent<footTargetReplace>();
 		ik.leftFootObj = footL.transform;
 		ik.rightFootObj = footR.transform;
@@ -429,30 +429,30 @@ public static class Levels
 		anim.growingParasites = new growParasite[2];
 		for (int i = 0; i < 2; i++)
 		{
-			GameObject parasite = Make("parasite " + (i + 1), character.transform, 0.2f * i, 1.3f, 0);
+			GameObject parasite = Make("parasite " + (i + 1), character.transform, 0.2f * i, 0.3f, 0);
 			Renderer(parasite, Mat("parasite"));
 			growParasite grow = parasite.AddComponent<growParasite>();
 			grow.curv = Rise();
 			anim.growingParasites[i] = grow;
-			GameObject bulge = Make("bulge " + (i + 1), character.transform, -0.2f * i, 1.4f, 0);
+			GameObject bulge = Make("bulge " + (i + 1), character.transform, -0.2f * i, 0.4f, 0);
 			bulge.tag = "parasiteBulge";
 			bulge.AddComponent<Animator>();
 		}
-		GameObject parasiteParticle = Make("parasite particles", character.transform, 0, 1.5f, 0);
+		GameObject parasiteParticle = Make("parasite particles", character.transform, 0, 0.5f, 0);
 		parasiteParticle.tag = "parasiteParticle";
 		Particles(parasiteParticle, false, true);
-		GameObject helmetGO = Make("helmetGO", character.transform, 0, 1.7f, 0);
+		GameObject helmetGO = Make("helmetGO", character.transform, 0, 0.7f, 0);
 		Sphere(helmetGO, 0.3f, false);
 		helmetGO.AddComponent<Rigidbody>().isKinematic = true;
 		helmetGO.AddComponent<helmetSlowDown>();
 		Renderer(Make("helmet glass", helmetGO.transform), Mat("glass"));
-		Make("HELMETCARRIER", character.transform, 0.3f, 1.2f, 0);
-		GameObject blow = Make("blow particles", character.transform, 0, 1.6f, 0);
+		Make("HELMETCARRIER", character.transform, 0.3f, 0.2f, 0);
+		GameObject blow = Make("blow particles", character.transform, 0, 0.6f, 0);
 		Particles(Make("blow 1", blow.transform));
 		Particles(Make("blow 2", blow.transform));
 		anim.blowParticleParent = blow.transform;
-		Particles(Make("KBOOM", character.transform, 0, 1, 0));
-		GameObject worm = Make("worm", character.transform, 0, 1.5f, 0);
+		Particles(Make("KBOOM", character.transform));
+		GameObject worm = Make("worm", character.transform, 0, 0.5f, 0);
 		worm.AddComponent<wormBehaviour>();
 		Make("worm trail", worm.transform).AddComponent<TrailRenderer>().sharedMaterial = Mat("worm");
 		for (int i = 0; i < 3; i++)
@@ -473,8 +473,8 @@ public static class Levels
 		GameObject exit = Make("bridge exit", spawn.transform, 0, -1.5f, 15);
 		Box(exit, 3, 3, 0.5f, "bridgeExitPoint", true);
 		exit.layer = 2;
-		GameObject marked = Make("marked ground", spawn.transform, 0, -2.6f, 21.5f);
-		Box(marked, 6, 1, 9, "terrainIdentifier");
+		GameObject marked = Make("marked ground", spawn.transform, 0, -2.6f, 21.625f);
+		Box(marked, 6, 1, 9.25f, "terrainIdentifier");
 		marked.layer = 18;
 		Box(Make("obstacle", spawn.transform, 0, -1, 26.5f), 6, 4, 0.5f, "bigObstacle");
 		ChillWorld(spawn.transform, 0, -1.1f, 22);
@@ -523,7 +523,9 @@ public static class Levels
 		Particles(Make("tuto Particle System"));
 		GameObject alert = Make("alertParticle");
 		Particles(alert);
-		alert.AddComponent<AudioSource>().clip = Clip("air alarm", 2);
+		AudioSource alarm = alert.AddComponent<AudioSource>();
+		alarm.clip = Clip("air alarm", 2);
+		alarm.playOnAwake = false;
 		GameObject endingFade = Make("ending fade");
 		Particles(endingFade);
 		endingFade.AddComponent<pauseParticlesAfterTime>().timeBeforePause = 4;
@@ -548,7 +550,9 @@ public static class Levels
 		// The pod the player wakes up beside.
 		GameObject pod = Make("pod", null, 0, -100, 0);
 		spawnPod podScript = pod.AddComponent<spawnPod>();
-		pod.AddComponent<AudioSource>().clip = Clip("pod explosion", 3);
+		AudioSource podSound = pod.AddComponent<AudioSource>();
+		podSound.clip = Clip("pod explosion", 3);
+		podSound.playOnAwake = false;
 		Particles(Make("boom", pod.transform));
 		GameObject podBod = Make("podBod", pod.transform);
 		Particles(Make("pod smoke", podBod.transform), true, true);
@@ -671,15 +675,15 @@ public static class Levels
 
 	static void Walker()
 	{
-		named.Clear();
 		GameObject ground = Make("ground", null, 0, -0.5f, 0);
 		Box(ground, 200, 1, 200, "terrain");
 		GameObject cam = Make("Main Camera", null, 0, 5, -10);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
+		GameObject forest = Forest(true, Mat("batched leaves"));
+		named.Clear();
 		GameObject hsObject = Make("HSController");
 		Controller(hsObject);
-		GameObject forest = Forest(true, Mat("batched leaves"));
 
 		GameObject target = Make("walk target", null, 0, 0, 30);
 		GameObject agent = Make("walker agent");

@@ -22,6 +22,7 @@ public static class Program
 		Host.Begin(seed);
 		Levels.Register(server);
 		Host.LoadLevel(0);
+		Host.Frame();
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{

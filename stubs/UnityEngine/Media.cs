@@ -40,6 +40,7 @@ namespace UnityEngine
 		bool playing;
 		List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
 		string lastOneShot;
+		internal bool awake;
 
 		public bool isPlaying { get { return playing; } }
 
