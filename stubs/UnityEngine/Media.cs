@@ -225,8 +225,12 @@ namespace UnityEngine
 
 		public Mesh() { name = "mesh"; }
 
-		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); boundsValid = false; } }
-		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
+		MeshTree tree;
+
+		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); boundsValid = false; tree = null; } }
+		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); tree = null; } }
+
+		internal MeshTree Tree { get { return tree ?? (tree = new MeshTree(verts, tris)); } }
 
 		public void RecalculateNormals()
 		{
@@ -268,8 +272,8 @@ namespace UnityEngine
 				v.AddRange(ci.mesh.verts.Select(p => ci.transform.MultiplyPoint3x4(p)));
 				t.AddRange(ci.mesh.tris.Select(i => i + offset));
 			}
-			vertices = v.ToArray();
 			tris = t.ToArray();
+			vertices = v.ToArray();
 		}
 	}
 
@@ -289,7 +293,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (!owned && sharedMesh != null) sharedMesh = new Mesh { name = sharedMesh.name + " Instance", verts = sharedMesh.verts, tris = sharedMesh.tris };
+				if (!owned && sharedMesh != null) sharedMesh = new Mesh { name = sharedMesh.name + " Instance", vertices = sharedMesh.verts, triangles = sharedMesh.tris };
 				owned = true;
 				return sharedMesh;
 			}
@@ -318,7 +322,7 @@ namespace UnityEngine
 
 		public static Camera main
 		{
-			get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); }
+			get { return Host.cameras.FirstOrDefault(c => c.enabled && !c.destroyed && c.tag == "MainCamera" && c.gameObject.activeInHierarchy); }
 		}
 
 		// A perspective camera: the point at that pixel and at depth z in front of the camera.

@@ -132,7 +132,12 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return activeSelf && (ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy); }
+			get
+			{
+				for (Transform t = ownTransform; !(t is null); t = t.parentTransform)
+					if (!t.gameObject.activeSelf) return false;
+				return true;
+			}
 		}
 
 		public bool active { get { return activeSelf; } set { SetActive(value); } }
@@ -149,6 +154,7 @@ namespace UnityEngine
 			c.owner = this;
 			components.Add(c);
 			if (c is Collider col) Host.colliders.Add(col);
+			if (c is Camera cam) Host.cameras.Add(cam);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -282,6 +288,8 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awake, started;
+		// Update, FixedUpdate, LateUpdate and OnAnimatorIK, bound once.
+		internal Action[] hooks;
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -347,7 +355,7 @@ namespace UnityEngine
 	public class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> children = new List<Transform>();
-		Transform parentTransform;
+		internal Transform parentTransform;
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
@@ -356,9 +364,9 @@ namespace UnityEngine
 
 		internal void SetParentRaw(Transform p)
 		{
-			if (parentTransform != null) parentTransform.children.Remove(this);
+			if (!(parentTransform is null)) parentTransform.children.Remove(this);
 			parentTransform = p;
-			if (p != null) p.children.Add(this);
+			if (!(p is null)) p.children.Add(this);
 		}
 
 		// Reparenting keeps the world pose.
@@ -375,7 +383,7 @@ namespace UnityEngine
 				SetParentRaw(IsNull(value) ? null : value);
 				position = pos;
 				rotation = rot;
-				Vector3 ps = parentTransform == null ? Vector3.one : parentTransform.lossyScale;
+				Vector3 ps = parentTransform is null ? Vector3.one : parentTransform.lossyScale;
 				localScale = new Vector3(Divide(scale.x, ps.x), Divide(scale.y, ps.y), Divide(scale.z, ps.z));
 			}
 		}
@@ -385,16 +393,16 @@ namespace UnityEngine
 		public Vector3 position
 		{
 			get { return TransformPoint(Vector3.zero); }
-			set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
+			set { localPosition = parentTransform is null ? value : parentTransform.InverseTransformPoint(value); }
 		}
 
 		public Quaternion rotation
 		{
-			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
-			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+			get { return parentTransform is null ? localRotation : parentTransform.rotation * localRotation; }
+			set { localRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
 		}
 
-		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
+		public Vector3 lossyScale { get { return parentTransform is null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
@@ -409,12 +417,12 @@ namespace UnityEngine
 		internal Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
-			return parentTransform == null ? local : parentTransform.TransformPoint(local);
+			return parentTransform is null ? local : parentTransform.TransformPoint(local);
 		}
 
 		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
-			Vector3 q = (parentTransform == null ? p : parentTransform.InverseTransformPoint(p)) - localPosition;
+			Vector3 q = (parentTransform is null ? p : parentTransform.InverseTransformPoint(p)) - localPosition;
 			q = Quaternion.Inverse(localRotation) * q;
 			return new Vector3(Divide(q.x, localScale.x), Divide(q.y, localScale.y), Divide(q.z, localScale.z));
 		}
@@ -424,7 +432,7 @@ namespace UnityEngine
 			get
 			{
 				Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
-				return parentTransform == null ? local : parentTransform.localToWorldMatrix * local;
+				return parentTransform is null ? local : parentTransform.localToWorldMatrix * local;
 			}
 		}
 

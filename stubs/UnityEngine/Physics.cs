@@ -6,6 +6,67 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	// A bounding-volume tree over a mesh's triangles, so that rays and distance queries visit few.
+	sealed class MeshTree
+	{
+		struct Node { public Vector3 min, max; public int left, right, start, count; }
+
+		readonly List<Node> nodes = new List<Node>();
+		readonly int[] order;
+
+		internal MeshTree(Vector3[] v, int[] tri)
+		{
+			order = new int[tri.Length / 3];
+			Vector3[] centres = new Vector3[order.Length];
+			for (int i = 0; i < order.Length; i++)
+			{
+				order[i] = i * 3;
+				centres[i] = (v[tri[i * 3]] + v[tri[i * 3 + 1]] + v[tri[i * 3 + 2]]) / 3;
+			}
+			if (order.Length > 0) Build(0, order.Length, v, tri, centres);
+		}
+
+		int Build(int start, int count, Vector3[] v, int[] tri, Vector3[] centres)
+		{
+			Node node = new Node { start = start, count = count, left = -1, right = -1, min = Vector3.one * float.MaxValue, max = Vector3.one * float.MinValue };
+			for (int i = start; i < start + count; i++)
+				for (int k = 0; k < 3; k++)
+				{
+					Vector3 p = v[tri[order[i] + k]];
+					node.min = new Vector3(Math.Min(node.min.x, p.x), Math.Min(node.min.y, p.y), Math.Min(node.min.z, p.z));
+					node.max = new Vector3(Math.Max(node.max.x, p.x), Math.Max(node.max.y, p.y), Math.Max(node.max.z, p.z));
+				}
+			int index = nodes.Count;
+			nodes.Add(node);
+			if (count > 8)
+			{
+				Vector3 size = node.max - node.min;
+				Func<Vector3, float> axis = size.x >= size.y && size.x >= size.z ? (Func<Vector3, float>)(c => c.x) : size.y >= size.z ? c => c.y : c => c.z;
+				Array.Sort(order, start, count, Comparer<int>.Create((a, b) => axis(centres[a / 3]).CompareTo(axis(centres[b / 3]))));
+				node.left = Build(start, count / 2, v, tri, centres);
+				node.right = Build(start + count / 2, count - count / 2, v, tri, centres);
+				node.count = 0;
+				nodes[index] = node;
+			}
+			return index;
+		}
+
+		// Hands each triangle (its first index) under the boxes that pass the test to visit.
+		internal void Visit(Func<Vector3, Vector3, bool> box, Action<int> visit)
+		{
+			if (nodes.Count == 0) return;
+			Stack<int> stack = new Stack<int>();
+			stack.Push(0);
+			while (stack.Count > 0)
+			{
+				Node n = nodes[stack.Pop()];
+				if (!box(n.min, n.max)) continue;
+				for (int i = n.start; i < n.start + n.count; i++) visit(order[i]);
+				if (n.left >= 0) { stack.Push(n.left); stack.Push(n.right); }
+			}
+		}
+	}
+
 	public struct RaycastHit
 	{
 		public Vector3 point { get; internal set; }
@@ -227,21 +288,23 @@ namespace UnityEngine
 			Vector3[] v = sharedMesh.verts;
 			int[] tri = sharedMesh.tris;
 			int best = -1;
-			for (int i = 0; i + 2 < tri.Length; i += 3)
+			float nearest = float.MaxValue;
+			sharedMesh.Tree.Visit((min, max) => Physics.RayHitsBox(lo, ld, min, max, nearest), i =>
 			{
 				Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a;
 				Vector3 pv = Vector3.Cross(ld, e2);
 				float det = Vector3.Dot(e1, pv);
-				if (Math.Abs(det) < 1e-12f) continue;
+				if (Math.Abs(det) < 1e-12f) return;
 				Vector3 tv = lo - a;
 				float u = Vector3.Dot(tv, pv) / det;
-				if (u < 0 || u > 1) continue;
+				if (u < 0 || u > 1) return;
 				Vector3 qv = Vector3.Cross(tv, e1);
 				float w = Vector3.Dot(ld, qv) / det;
-				if (w < 0 || u + w > 1) continue;
+				if (w < 0 || u + w > 1) return;
 				float hit = Vector3.Dot(e2, qv) / det;
-				if (hit > 1e-5f && hit < t) { t = hit; best = i; }
-			}
+				if (hit > 1e-5f && hit < nearest) { nearest = hit; best = i; }
+			});
+			t = nearest;
 			if (best < 0) return false;
 			Vector3 wa = transform.TransformPoint(v[tri[best]]);
 			normal = Vector3.Cross(transform.TransformPoint(v[tri[best + 1]]) - wa, transform.TransformPoint(v[tri[best + 2]]) - wa).normalized;
@@ -258,15 +321,21 @@ namespace UnityEngine
 			Vector3[] v = sharedMesh.verts;
 			int[] tri = sharedMesh.tris;
 			float best = float.MaxValue;
-			for (int i = 0; i + 2 < tri.Length; i += 3)
+			Vector3 reach = Vector3.one * margin;
+			sharedMesh.Tree.Visit((min, max) => Inside(lp, min - reach, max + reach), i =>
 			{
 				Vector3 a = v[tri[i]], b = v[tri[i + 1]], c = v[tri[i + 2]];
-				if (lp.x < Math.Min(a.x, Math.Min(b.x, c.x)) - margin || lp.x > Math.Max(a.x, Math.Max(b.x, c.x)) + margin) continue;
-				if (lp.y < Math.Min(a.y, Math.Min(b.y, c.y)) - margin || lp.y > Math.Max(a.y, Math.Max(b.y, c.y)) + margin) continue;
-				if (lp.z < Math.Min(a.z, Math.Min(b.z, c.z)) - margin || lp.z > Math.Max(a.z, Math.Max(b.z, c.z)) + margin) continue;
-				best = Math.Min(best, (p - ClosestOnTriangle(p, transform.TransformPoint(a), transform.TransformPoint(b), transform.TransformPoint(c))).magnitude);
-			}
+				Vector3 min = new Vector3(Math.Min(a.x, Math.Min(b.x, c.x)), Math.Min(a.y, Math.Min(b.y, c.y)), Math.Min(a.z, Math.Min(b.z, c.z)));
+				Vector3 max = new Vector3(Math.Max(a.x, Math.Max(b.x, c.x)), Math.Max(a.y, Math.Max(b.y, c.y)), Math.Max(a.z, Math.Max(b.z, c.z)));
+				if (Inside(lp, min - reach, max + reach))
+					best = Math.Min(best, (p - ClosestOnTriangle(p, transform.TransformPoint(a), transform.TransformPoint(b), transform.TransformPoint(c))).magnitude);
+			});
 			return best;
+		}
+
+		static bool Inside(Vector3 p, Vector3 min, Vector3 max)
+		{
+			return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 		}
 
 		// The closest point of a triangle to p (Ericson, Real-Time Collision Detection, 5.1.5).
@@ -434,7 +503,7 @@ namespace UnityEngine
 			return hitInfo.collider != null;
 		}
 
-		static bool RayHitsBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, float maxDistance)
+		internal static bool RayHitsBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, float maxDistance)
 		{
 			float near = 0, far = maxDistance;
 			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { min.x, min.y, min.z }, maxs = { max.x, max.y, max.z };
@@ -486,9 +555,9 @@ namespace UnityEngine
 		internal static void Reset() { touching.Clear(); }
 
 		// One fixed step: rigidbodies move, then trigger messages follow the overlaps.
-		internal static void Step()
+		internal static void Step(List<Rigidbody> bodies)
 		{
-			foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>()) body.Step(Time.fixedDeltaTime);
+			foreach (Rigidbody body in bodies) body.Step(Time.fixedDeltaTime);
 			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
 			List<Collider> live = Host.colliders.FindAll(c => c.Live);
 			foreach (Collider trigger in live)
@@ -509,12 +578,17 @@ namespace UnityEngine
 
 		static readonly string[] messages = { "OnTriggerEnter", "OnTriggerStay", "OnTriggerExit" };
 
+		static readonly Dictionary<Type, bool> listeners = new Dictionary<Type, bool>();
+
 		static bool Listens(GameObject g)
 		{
 			foreach (Component c in g.components)
-				if (c is MonoBehaviour)
-					foreach (string m in messages)
-						if (Host.FindMethod(c.GetType(), m) != null) return true;
+			{
+				if (!(c is MonoBehaviour)) continue;
+				if (!listeners.TryGetValue(c.GetType(), out bool listens))
+					listeners[c.GetType()] = listens = Array.Exists(messages, m => Host.FindMethod(c.GetType(), m) != null);
+				if (listens) return true;
+			}
 			return false;
 		}
 
