@@ -477,7 +477,7 @@ public static class Levels
 		Box(marked, 6, 1, 9.25f, "terrainIdentifier");
 		marked.layer = 18;
 		Box(Make("obstacle", spawn.transform, 0, -1, 26.5f), 6, 4, 0.5f, "bigObstacle");
-		ChillWorld(spawn.transform, 0, -1.1f, 22);
+		ChillWorld(spawn.transform, 0, -1.1f, 24.5f);
 
 		GameObject spot = Make("lie-down spot", spawn.transform, 0, -2, -3);
 		spot.AddComponent<fillGauge>();
@@ -659,13 +659,13 @@ public static class Levels
 		trail.AddComponent<trailOfParticles>();
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject home = Make("firefly home " + (i + 1), chill.transform, 0.1f * i, 0, -1.5f);
+			GameObject home = Make("firefly home " + (i + 1), chill.transform, 0.1f * i, 0, -0.5f);
 			GameObject fly = Make("firefly", home.transform);
 			fly.AddComponent<genericChillDetector>();
 			fly.AddComponent<fireflyBehaviour>();
 			Make("firefly trail", fly.transform).AddComponent<TrailRenderer>().sharedMaterial = Mat("firefly");
 		}
-		GameObject forestWorm = Make("forest worm", chill.transform, 0, 0.5f, 2);
+		GameObject forestWorm = Make("forest worm", chill.transform, 2, 0.5f, 0);
 		forestWorm.AddComponent<forestWormBehaviour>();
 		Renderer(Make("forest worm body", forestWorm.transform), Mat("forest worm"));
 		Make("moth", chill.transform, 0, 1, 0).AddComponent<mothMovement>();

@@ -19,10 +19,7 @@ public static class Program
 			else if (args[i] == "--seed") seed = int.Parse(args[i + 1], CultureInfo.InvariantCulture);
 			else { Console.Error.WriteLine("usage: Example [--server URL] [--seed N]"); return 2; }
 		}
-		Host.Begin(seed);
-		Levels.Register(server);
-		Host.LoadLevel(0);
-		Host.Frame();
+		Start(server, seed);
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -32,6 +29,16 @@ public static class Program
 		}
 		if (Host.QuitRequested) Console.WriteLine("the game quit");
 		return 0;
+	}
+
+	// Level 0 from a clean world; its first frame runs, in which the terrain is displaced and the
+	// level loads once more.
+	public static void Start(string server, int seed)
+	{
+		Host.Begin(seed);
+		Levels.Register(server);
+		Host.LoadLevel(0);
+		Host.Frame();
 	}
 
 	// One command; returns what to print, or null to stop.

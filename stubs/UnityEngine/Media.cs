@@ -38,8 +38,8 @@ namespace UnityEngine
 		public int priority = 128;
 		public float time;
 		bool playing;
-		List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
-		string lastOneShot;
+		internal List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
+		internal string lastOneShot;
 		internal bool awake;
 
 		public bool isPlaying { get { return playing; } }
@@ -86,7 +86,7 @@ namespace UnityEngine
 		public bool playOnAwake = true;
 		internal float startLifetime = 5;
 		internal bool awake;
-		bool playing, paused, alive;
+		internal bool playing, paused, alive;
 		float stoppedAt;
 
 		public bool isPlaying { get { return playing; } }
@@ -384,11 +384,11 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed = 1;
-		Dictionary<string, float> floats = new Dictionary<string, float>();
-		Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		internal Dictionary<string, float> floats = new Dictionary<string, float>();
+		internal Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		Dictionary<int, float> layers = new Dictionary<int, float>();
 		Dictionary<string, float> cycles = new Dictionary<string, float>();
-		List<string> triggers = new List<string>();
+		internal List<string> triggers = new List<string>();
 		List<KeyValuePair<float, string>> pending = new List<KeyValuePair<float, string>>();
 		float lookWeight;
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class RulesTests
+public class RuleTests
 {
 	[Fact]
 	public void Md5SumIsTheLowercaseHexDigest()
