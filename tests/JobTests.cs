@@ -225,4 +225,164 @@ public class JobTests
 		Assert.False(Play.Get<MeshRenderer>("shell").enabled);
 		Assert.True(Play.Get<MeshRenderer>("boomPod").enabled);
 	}
+
+	[Fact]
+	public void Walking()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Transform player = Play.Find("VanillaPlayer").transform, body = Play.Find("character_pathfinder").transform;
+		FirstPersonDrifter drifter = Play.Get<FirstPersonDrifter>("VanillaPlayer");
+		collisionDetector bridge = Play.Get<collisionDetector>("VanillaPlayer");
+		Play.Do("hold mouse0");
+		Assert.True(Play.Until(() => Play.FromSpawn(player.position).z > 4, 3));
+		Assert.Equal(0.5f, drifter.squeezeMultiplier);
+		Assert.True(Play.Until(() => Play.FromSpawn(player.position).z > 12, 8));
+		Assert.True(bridge.onBridge);
+		Assert.True(Play.Until(() => Play.FromSpawn(player.position).z > 16, 8));
+		Assert.False(bridge.onBridge);
+		Play.Do("wait 6");
+		// The big obstacle shortens the step until the player stands just short of it.
+		Vector3 stop = player.position;
+		Play.Do("wait 1");
+		Assert.True(Vector3.Distance(stop, player.position) < 0.05f);
+		Assert.InRange(Play.FromSpawn(player.position).z, 25.5f, 26.25f);
+		Assert.True(Vector3.Dot(body.forward, Vector3.forward) > 0.95f);
+		var steps = Play.Get<recordFootstepsPositions>("footprints").positions;
+		Assert.Equal(10, steps.Count);
+		Assert.All(steps, p => Assert.True(Mathf.Abs(p.z * 10 - Mathf.Round(p.z * 10)) < 1e-3f));
+		Assert.True(steps[0].z > Play.Find("spawnPosition").transform.position.z + 10);
+
+		// Backwards: the body turns round, and looking back against it slows the walk.
+		Play.Do("release mouse0", "hold mouse1", "wait 3");
+		Assert.True(Vector3.Dot(body.forward, Vector3.forward) < -0.9f);
+		Assert.True(drifter.cameraSpeedMultiplier < 0.75f);
+		Assert.True(player.position.z < stop.z - 0.5f);
+	}
+
+	[Fact]
+	public void Camera()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Transform anchor = Play.Find("camera anchor").transform, main = Play.Find("Main Camera").transform;
+		Assert.Equal(DepthTextureMode.Depth, Play.Get<UnityEngine.Camera>("Main Camera").depthTextureMode);
+		Assert.Equal(1f, Play.Get<Animator>("character").lookAtWeight);
+		Assert.Equal(Play.Find("HEADLOOKAT_TARGET").transform, Play.Get<headLookAt>("head").target);
+		// In the narrow passage, turning brings a wall behind the camera, which pulls it in.
+		Play.Do("hold mouse0");
+		Assert.True(Play.Until(() => Play.FromSpawn(anchor.position).z > 4.5f, 8));
+		Play.Do("release mouse0", "mouse 1 0", "wait 0.5", "mouse 0 0");
+		Assert.True(Play.Until(() => anchor.localScale.x < 0.5f, 3));
+		Play.Do("wait 1");
+
+		Quaternion view = anchor.rotation;
+		float bust = Play.Find("bust").transform.localEulerAngles.x;
+		Play.Do("mouse 1 0", "wait 1");
+		Assert.True(Quaternion.Angle(view, anchor.rotation) > 10);
+		Assert.True(Play.Find("compo element").transform.localPosition.x > 0);
+		Play.Do("mouse 0 0", "wait 3");
+		Assert.NotEqual(bust, Play.Find("bust").transform.localEulerAngles.x);
+		Assert.True(Quaternion.Angle(Play.Find("sky camera").transform.rotation, main.rotation) < 0.01f);
+
+		// Pitch stays within the limits; looking up raises the bloom.
+		Play.Do("mouse 0 -1", "wait 3", "mouse 0 0", "wait 2");
+		Assert.True(Vector3.Angle(anchor.forward, -Vector3.up) > 0);
+		Assert.True(Vector3.Angle(anchor.forward, -Vector3.up) < 20);
+		Play.Do("mouse 0 1", "wait 3", "mouse 0 0", "wait 2");
+		Assert.InRange(Vector3.Angle(anchor.forward, Vector3.up), 45, 60);
+		Assert.True(Play.Get<UnityStandardAssets.ImageEffects.Bloom>("Main Camera").bloomIntensity > 0);
+		Play.Do("press i");
+		Assert.Equal(1f, rotateWithMouse.invertYaxis);
+		Play.Do("press i");
+		Assert.Equal(-1f, rotateWithMouse.invertYaxis);
+
+		// Idle: the view pans after 3 s, and after 10 s colours and music swell.
+		view = anchor.rotation;
+		Play.Do("wait 6");
+		Assert.True(Quaternion.Angle(view, anchor.rotation) > 1);
+		Assert.True(Play.Get<UnityStandardAssets.ImageEffects.ColorCorrectionCurves>("Main Camera").saturation > 0.86f);
+		Assert.True(Play.Get<musicManager>("Main Camera").maxVol > 0.86f);
+	}
+
+	[Fact]
+	public void SittingAndStanding()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Animator anim = Play.Get<Animator>("character");
+		AudioSource fx = Play.Get<AudioSource>("character");
+		Play.Do("hold mouse0", "wait 1", "release mouse0", "wait 4.9");
+		Assert.False(anim.bools["sit"]);
+		Play.Do("wait 0.2");
+		Assert.True(anim.bools["sit"]);
+		Assert.Equal("sit down", fx.lastOneShot);
+		Play.Do("hold mouse0", "wait 0.02");
+		Assert.False(anim.bools["sit"]);
+		Assert.Equal("stand up", fx.lastOneShot);
+	}
+
+	[Fact]
+	public void AirSupply()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		air supply = Play.Get<air>("air gauge");
+		Play.Do("hold mouse0");
+		float before = supply.currentAir;
+		Play.Do("wait 2");
+		Assert.InRange(before - supply.currentAir, 1.95f, 2.05f);
+		Play.Do("release mouse0", "wait 0.5");
+		before = supply.currentAir;
+		Play.Do("wait 2");
+		Assert.InRange(before - supply.currentAir, 1.15f, 1.25f);
+		Assert.Equal(Mathf.Round(100 * supply.currentAir / 30) + "%", Play.Get<TextMesh>("percent").text);
+
+		supply.currentAir = 30 / 7f + 0.005f;
+		Play.Do("wait 0.1");
+		Assert.True(Play.Get<ParticleSystem>("alertParticle").isPlaying);
+		Assert.True(Play.Get<AudioSource>("alertParticle").isPlaying);
+		Assert.False(Play.Get<animControl>("character").struggle);
+		supply.currentAir = 30 / 18f + 0.005f;
+		Play.Do("wait 0.1");
+		Assert.True(Play.Get<animControl>("character").struggle);
+		Assert.True(Play.Get<triangleBlink>("triangle").isBlinking);
+		var blur = Play.Get<UnityStandardAssets.ImageEffects.CameraMotionBlur>("Main Camera");
+		Assert.True(blur.enabled);
+		Play.Do("wait 3.5");
+		Assert.InRange(blur.movementScale, 0.8f, 1.2f);
+		Assert.Contains("death", Play.Get<Animator>("character").triggers);
+		Assert.True(Play.Get<musicManager>("Main Camera").isDead);
+		Play.Do("wait 4");
+		Assert.Equal(2f, blur.movementScale);
+		Assert.Equal(15f, Play.Get<UnityStandardAssets.ImageEffects.TiltShift>("Main Camera").blurArea);
+	}
+
+	[Fact]
+	public void Death()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Play.Do("hold mouse0", "wait 2", "release mouse0");
+		Play.Get<air>("air gauge").currentAir = 0.01f;
+		Play.Do("wait 0.1");
+		Assert.Single(Play.Uploads("addcorpse"));
+		Assert.Single(Play.Uploads("addtrail"));
+		Assert.False(Play.Find("VanillaPlayer").activeInHierarchy);
+		Assert.Contains("death", Play.Get<Animator>("character").triggers);
+		Assert.True(Play.Get<zoomOnChara>("Main Camera").isZooming);
+		Play.Do("wait 10.8");
+		Assert.False(Play.Get<ParticleSystem>("ending fade").isPlaying);
+		Play.Do("wait 0.3");
+		Assert.True(Play.Get<ParticleSystem>("ending fade").isPlaying);
+		Assert.False(Play.Get<ParticleSystem>("end screen").isPlaying);
+		Play.Do("wait 3.1");
+		Assert.True(Play.Get<ParticleSystem>("end screen").isPlaying);
+		Play.Do("press return", "wait 1");
+		Assert.True(AudioListener.volume < 0.1f);
+		Assert.Null(GameObject.Find("titleScreenCam"));
+		Play.Do("wait 5.1");
+		Assert.NotNull(GameObject.Find("titleScreenCam"));
+		Assert.Equal(1f, AudioListener.volume);
+	}
 }

@@ -51,7 +51,13 @@ static class Play
 	}
 
 	public static void Do(params string[] commands) { foreach (string c in commands) Program.Run(c); }
-	public static void Wait(float seconds) { Host.Run(seconds); }
+
+	// Runs frames until the condition holds, for at most that much game time.
+	public static bool Until(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1 / 60f) Host.Frame();
+		return done();
+	}
 
 	public static GameObject Find(string name) { return GameObject.Find(name) ?? Levels.Named(name); }
 	public static T Get<T>(string name) { return Find(name).GetComponent<T>(); }

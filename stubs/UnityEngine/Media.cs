@@ -390,7 +390,7 @@ namespace UnityEngine
 		Dictionary<string, float> cycles = new Dictionary<string, float>();
 		internal List<string> triggers = new List<string>();
 		List<KeyValuePair<float, string>> pending = new List<KeyValuePair<float, string>>();
-		float lookWeight;
+		internal float lookAtWeight;
 
 		public void SetFloat(string name, float value) { floats[name] = value; }
 		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
@@ -405,7 +405,7 @@ namespace UnityEngine
 		public void SetTrigger(string name) { triggers.Add(name); Schedule(name); }
 		public void SetLayerWeight(int layer, float weight) { layers[layer] = weight; }
 		public float GetLayerWeight(int layer) { return layers.TryGetValue(layer, out float w) ? w : layer == 0 ? 1 : 0; }
-		public void SetLookAtWeight(float weight) { lookWeight = weight; }
+		public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
 		public void SetLookAtPosition(Vector3 position) { }
 		public void SetIKPositionWeight(AvatarIKGoal goal, float weight) { }
 		public void SetIKRotationWeight(AvatarIKGoal goal, float weight) { }
@@ -452,7 +452,7 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return base.ToString() + " speed=" + Text.F(speed) + " floats{" + Text.Join(floats, Text.F) + "} bools{" + Text.Join(bools, b => b.ToString()) +
-				"} triggers[" + string.Join(", ", triggers) + "] layers{" + string.Join(" ", layers.Select(l => l.Key + "=" + Text.F(l.Value))) + "} lookAtWeight=" + Text.F(lookWeight);
+				"} triggers[" + string.Join(", ", triggers) + "] layers{" + string.Join(" ", layers.Select(l => l.Key + "=" + Text.F(l.Value))) + "} lookAtWeight=" + Text.F(lookAtWeight);
 		}
 	}
 }
