@@ -278,11 +278,17 @@ public static class Levels
 			g.AddComponent<rotateAndScale>();
 			Make("trail", g.transform).AddComponent<TrailRenderer>().sharedMaterial = Mat("worm trail");
 		});
-		GameObject chillPrefab = Prefab("chill flowers", g =>
+		// What appears where the player idles on marked ground: flowers, a worm and a moth.
+		GameObject chillPrefab = Prefab("chill elements", g =>
 		{
-			g.AddComponent<growChildrenOverTime>().gcurve = Rise();
-			Renderer(Make("flower 1", g.transform, 0.5f), Mat("chill flower"));
-			Renderer(Make("flower 2", g.transform, -0.5f), Mat("chill flower"));
+			GameObject flowers = Make("chill flowers", g.transform);
+			flowers.AddComponent<growChildrenOverTime>().gcurve = Rise();
+			Renderer(Make("flower 1", flowers.transform, 0.5f), Mat("chill flower"));
+			Renderer(Make("flower 2", flowers.transform, -0.5f), Mat("chill flower"));
+			GameObject forestWorm = Make("forest worm", g.transform, 2, 0.5f, 0);
+			forestWorm.AddComponent<forestWormBehaviour>();
+			Renderer(Make("forest worm body", forestWorm.transform), Mat("forest worm"));
+			Make("moth", g.transform, 0, 1, 0).AddComponent<mothMovement>();
 		});
 		named.Clear();
 
@@ -665,10 +671,6 @@ public static class Levels
 			fly.AddComponent<fireflyBehaviour>();
 			Make("firefly trail", fly.transform).AddComponent<TrailRenderer>().sharedMaterial = Mat("firefly");
 		}
-		GameObject forestWorm = Make("forest worm", chill.transform, 2, 0.5f, 0);
-		forestWorm.AddComponent<forestWormBehaviour>();
-		Renderer(Make("forest worm body", forestWorm.transform), Mat("forest worm"));
-		Make("moth", chill.transform, 0, 1, 0).AddComponent<mothMovement>();
 	}
 
 	// ---- level 1: the walker ----

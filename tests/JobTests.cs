@@ -131,8 +131,9 @@ public class JobTests
 
 		// A forest grown at x.5 and z.5 (clear of the course) posts its position rounded half to even.
 		Vector3 spawn = Play.Find("spawnPosition").transform.position;
-		float x = 2 * Mathf.Floor(spawn.x / 2) + 6.5f, z = 2 * Mathf.Floor(spawn.z / 2) - 4.5f;
-		Object.Instantiate(Play.Get<animControl>("character").forestPrefab, new Vector3(x, spawn.y, z), Quaternion.identity);
+		Vector3 spot = Play.OpenGround(new Vector3(2 * Mathf.Floor(spawn.x / 2) + 6.5f, spawn.y, 2 * Mathf.Floor(spawn.z / 2) - 4.5f));
+		float x = spot.x, z = spot.z;
+		Object.Instantiate(Play.Get<animControl>("character").forestPrefab, spot, Quaternion.identity);
 		Play.Do("wait 1");
 		string forest = Play.Uploads("addforest").Single();
 		string[] posted = Play.Field(forest, "forestcoord").Split(',');
@@ -169,7 +170,7 @@ public class JobTests
 		Assert.Equal(4, forest.Cast<Transform>().Count(t => t.name == "floating(Clone)"));
 
 		// A growing forest animates its branches' growth.
-		Vector3 near = Play.Find("spawnPosition").transform.position + new Vector3(8, 0, 0);
+		Vector3 near = Play.OpenGround(Play.Find("spawnPosition").transform.position + new Vector3(8, 0, 0));
 		Object.Instantiate(Play.Get<animControl>("character").forestPrefab, near, Quaternion.identity);
 		bool growing = false;
 		for (int frame = 0; frame < 120 && !growing; frame++)
@@ -384,5 +385,148 @@ public class JobTests
 		Play.Do("wait 5.1");
 		Assert.NotNull(GameObject.Find("titleScreenCam"));
 		Assert.Equal(1f, AudioListener.volume);
+	}
+
+	[Fact]
+	public void Surrender()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Play.Do("hold mouse0", "wait 10.5", "release mouse0", "wait 12.9");
+		ParticleSystem surrender = Play.Get<ParticleSystem>("surrenderPrtkl");
+		ParticleSystemRenderer look = Play.Get<ParticleSystemRenderer>("surrenderPrtkl");
+		Assert.False(surrender.isPlaying);
+		Play.Do("wait 0.3");
+		Assert.True(surrender.isPlaying);
+		Play.Do("press return");
+		Assert.Equal("are you sure", look.sharedMaterial.GetTexture("_tex").name);
+		// Moving while asked cancels.
+		Play.Do("hold mouse0", "wait 0.1", "release mouse0");
+		Assert.False(surrender.IsAlive());
+		Assert.Equal("surrender", look.sharedMaterial.GetTexture("_tex").name);
+		// The air is topped up so that the second request is not cut short by the struggle.
+		Play.Get<air>("air gauge").currentAir = 30;
+		Play.Do("wait 13.3", "press return", "wait 0.5", "press return");
+		Assert.True(Play.Find("VanillaPlayer").activeInHierarchy);
+		Play.Do("wait 1.5", "press return");
+		Assert.False(Play.Find("VanillaPlayer").activeInHierarchy);
+		Assert.Single(Play.Uploads("addtrail"));
+		Play.Do("wait 0.1");
+		Assert.Equal(3, Object.FindObjectsOfType<endWorm>().Length);
+		Play.Do("wait 2.1");
+		Assert.Equal(5, Object.FindObjectsOfType<endWorm>().Length);
+		Play.Do("wait 2");
+		Assert.Equal("00%", Play.Get<TextMesh>("percent").text);
+		Play.Do("wait 1.5");
+		Transform helmet = Play.Find("helmetGO").transform;
+		Assert.Null(helmet.parent);
+		Assert.False(helmet.GetComponent<Rigidbody>().isKinematic);
+		Assert.True(helmet.GetComponent<SphereCollider>().enabled);
+		Play.Do("wait 3");
+		Assert.True(Play.Get<MeshRenderer>("parasite 1").sharedMaterial.GetFloat("_growth") > 0);
+		Assert.Contains(Play.Find("Main Camera").GetComponents<AudioSource>(), s => s.lastOneShot == "explosion");
+		Assert.True(Play.Get<SkinnedMeshRenderer>("body").weights.ContainsKey(3));
+		Play.Do("wait 3.5");
+		Assert.Null(Play.Find("KBOOM").transform.parent);
+		Assert.True(Play.Get<ParticleSystem>("KBOOM").isPlaying);
+		Assert.True(Play.Get<MeshRenderer>("grass burst 1").enabled);
+		Assert.True(helmet.GetComponent<Rigidbody>().drag > 50);
+		musicManager music = Play.Get<musicManager>("Main Camera");
+		Assert.True(music.isAForest);
+		Assert.Equal(1.015f, music.forestMusic.pitch);
+		Assert.Equal("forest intro 1", music.forestMusic.clip.name);
+		Play.Do("wait 1");
+		Vector3 grown = Object.FindObjectOfType<uploadForest>().transform.position;
+		Assert.Equal(string.Join(",", Mathf.Round(grown.x), Mathf.Round(grown.y), Mathf.Round(grown.z)), Play.Field(Play.Uploads("addforest").Single(), "forestcoord"));
+		Play.Do("wait 4");
+		Assert.Equal(0f, Play.Get<TrailRenderer>("worm trail").sharedMaterial.GetFloat("_opa"));
+		Assert.False(Play.Get<ParticleSystem>("end screen").isPlaying);
+		Play.Do("wait 15");
+		Play.Do("wait 1");
+		Assert.True(Play.Get<ParticleSystem>("end screen").isPlaying);
+	}
+
+	static float Flat(Vector3 v) { return new Vector2(v.x, v.z).magnitude; }
+
+	[Fact]
+	public void Music()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		musicManager music = Play.Get<musicManager>("Main Camera");
+		Transform player = Play.Find("VanillaPlayer").transform;
+		Play.Do("hold mouse1", "wait 1.5");
+		Vector3 last = player.position;
+		Play.Do("wait 0.5");
+		float outside = Flat(player.position - last);
+		Assert.True(Play.Until(() => music.isInForest, 15));
+		Host.Frame();
+		Assert.Equal("desert intro", music.desertMusic.clip.name);
+		Assert.True(music.desertMusic.isPlaying);
+		Assert.Equal("forest loop 1", music.forestMusic.clip.name);
+		Assert.True(music.forestMusic.isPlaying && music.forestMusicAdditional.isPlaying);
+		// Forest ground halves the walk.
+		Play.Do("wait 1");
+		last = player.position;
+		Play.Do("wait 0.5");
+		Assert.InRange(Flat(player.position - last) / outside, 0.45f, 0.55f);
+		Assert.True(music.walkingTruSrc.volume > 0.02f);
+		Play.Do("wait 3.5", "release mouse1");
+		Assert.True(music.isInForest);
+		Assert.True(trackPlayerPos_centralized.hasMovedABit);
+		// Idling long enough in a forest brings the drums in near the end of the loop (the air is
+		// topped up so that this long visit does not end in death).
+		Play.Get<air>("air gauge").currentAir = 30;
+		Play.Do("wait 13.2");
+		Assert.False(music.waitedLongEnough);
+		Assert.True(Play.Until(() => music.waitedLongEnough, 15));
+		Play.Do("wait 5");
+		Assert.True(music.forestMusicAdditional.volume > music.forestMusic.volume);
+		// Leaving fades the forest out and stops it.
+		Play.Do("hold mouse0");
+		Assert.True(Play.Until(() => !music.isInForest, 20));
+		Play.Do("release mouse0");
+		Assert.True(Play.Until(() => !music.forestMusic.isPlaying, 20));
+		Assert.Null(music.forestMusic.clip);
+		Assert.False(music.waitedLongEnough);
+		Assert.True(music.desertMusic.volume > 0.5f);
+	}
+
+	[Fact]
+	public void IdleWorld()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Play.Do("hold mouse0");
+		Assert.True(Play.Until(() => Play.FromSpawn(Play.Find("VanillaPlayer").transform.position).z > 25.8f && trackPlayerPos_centralized.hasMovedABit, 20));
+		Play.Do("release mouse0");
+		genericChillDetector plants = Play.Get<genericChillDetector>("chill plants");
+		Assert.True(plants.isHidden);
+		Play.Do("wait 10.2");
+		Transform chill = GameObject.Find("chill elements(Clone)").transform, moth = chill.Find("moth"), worm = chill.Find("forest worm");
+		Vector3 mothStart = moth.position;
+		Play.Do("wait 2.1");
+		Assert.Contains(Play.Find("Main Camera").GetComponents<AudioSource>(), s => s.lastOneShot == "flower appear 1");
+		genericChillDetector[] detectors = Play.Find("idle world").transform.GetComponentsInChildren<genericChillDetector>();
+		Assert.True(Play.Until(() => detectors.All(d => d == null || !d.isHidden), 6));
+		Play.Do("wait 0.5");
+		Assert.True(Play.Get<MeshRenderer>("chill leaf 1").enabled);
+		Assert.Contains("show", Play.Get<Animator>("reactive petal").triggers);
+		Assert.True(Play.Get<ParticleSystem>("chill flowers emitter").enableEmission);
+		Assert.True(Play.Get<ParticleSystem>("particle trail").enableEmission);
+		Assert.True(Play.Get<TrailRenderer>("worm trail").sharedMaterial.GetFloat("_opa") > 0);
+		Assert.True(worm.localScale.x > 1.05f);
+		Assert.NotEqual(mothStart, moth.position);
+		Assert.NotEmpty(Object.FindObjectsOfType<fireflyBehaviour>());
+
+		// Moving hides them again; the chill flowers go 10 s later.
+		Play.Do("hold mouse0", "wait 0.5", "release mouse0", "wait 3");
+		Assert.True(plants.isHidden);
+		Assert.False(Play.Get<MeshRenderer>("chill leaf 1").enabled);
+		Assert.Contains("hide", Play.Get<Animator>("reactive petal").triggers);
+		Assert.False(Play.Get<ParticleSystem>("chill flowers emitter").enableEmission);
+		Assert.True(chill != null);
+		Play.Do("wait 7");
+		Assert.True(chill == null);
 	}
 }

@@ -77,6 +77,16 @@ static class Play
 	// Then the click that wakes the character; it can walk when this returns.
 	public static void WakeUp() { LoadWorld(); Do("wait 2", "press mouse0", "wait 4.6"); }
 
+	// The first point from there, in steps of 4 along x, where a forest would find bare terrain.
+	public static Vector3 OpenGround(Vector3 from)
+	{
+		for (int i = 0; ; i++)
+		{
+			Vector3 p = from + Vector3.right * 4 * i;
+			if (Physics.Raycast(p + Vector3.up * 5, -Vector3.up, out RaycastHit hit, 30, ~((1 << 18) + (1 << 15))) && hit.collider.tag == "terrain") return p;
+		}
+	}
+
 	// A position relative to the spawn point, which the course is laid out around.
 	public static Vector3 FromSpawn(Vector3 p) { return p - Find("spawnPosition").transform.position; }
 }

@@ -136,7 +136,7 @@ namespace UnityEngine
 		public void SetVector(string property, Vector3 value) { properties[property] = value; }
 		public void SetColor(string property, Color value) { properties[property] = value; }
 		public void SetTexture(string property, Texture value) { properties[property] = value; }
-		Texture GetTexture(string property) { return properties.TryGetValue(property, out object v) ? v as Texture : null; }
+		internal Texture GetTexture(string property) { return properties.TryGetValue(property, out object v) ? v as Texture : null; }
 
 		public override string ToString()
 		{
@@ -190,7 +190,7 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		Dictionary<int, float> weights = new Dictionary<int, float>();
+		internal Dictionary<int, float> weights = new Dictionary<int, float>();
 		public void SetBlendShapeWeight(int index, float value) { weights[index] = value; }
 
 		internal override Component Copy()
