@@ -529,4 +529,271 @@ public class JobTests
 		Play.Do("wait 7");
 		Assert.True(chill == null);
 	}
+
+	[Fact]
+	public void DistanceCulling()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Transform far = Play.Find("distant flowers").transform;
+		MeshRenderer plant = Play.Get<MeshRenderer>("far plant");
+		ParticleSystemRenderer near = Play.Get<ParticleSystemRenderer>("far particles"), lod = Play.Get<ParticleSystemRenderer>("far particles LOD");
+		// 35 away: the mesh shows, the particles give way to their LOD stand-in.
+		Assert.True(plant.enabled);
+		Assert.False(near.enabled);
+		Assert.True(lod.enabled);
+		Play.Do("hold mouse0");
+		Assert.True(Play.Until(() => Vector3.Distance(far.position, trackPlayerPos_centralized.pos) < 29, 12));
+		Play.Do("release mouse0", "wait 0.1");
+		Assert.True(near.enabled);
+		Assert.False(lod.enabled);
+		Assert.True(Play.Get<ParticleSystemRenderer>("far particles kept").enabled);
+		// While the fly camera flies, distance is measured from it.
+		Play.Do("hold backspace", "press f", "release backspace", "wait 0.1");
+		Assert.True(Vector3.Distance(far.position, Play.Find("Camera Trailer").transform.position) > 40);
+		Assert.False(plant.enabled);
+		Assert.False(near.enabled);
+		Assert.True(lod.enabled);
+	}
+
+	[Fact]
+	public void FlyCamera()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		UnityEngine.Camera trailer = Play.Get<UnityEngine.Camera>("Camera Trailer"), sky = Play.Get<UnityEngine.Camera>("sky camera");
+		Assert.False(trailer.enabled || sky.enabled);
+		Play.Do("hold backspace", "press f", "release backspace");
+		Assert.True(trailer.enabled && sky.enabled && flyCam.active);
+		Transform cam = trailer.transform;
+		Vector3 start = cam.position;
+		Play.Do("hold w", "wait 2", "release w", "wait 3");
+		float plain = Vector3.Distance(start, cam.position);
+		Assert.True(plain > 5);
+		Play.Do("press p", "press p", "press p", "press p", "press p");
+		start = cam.position;
+		Play.Do("hold w", "wait 2", "release w", "wait 3");
+		Assert.InRange(Vector3.Distance(start, cam.position) / plain, 1.4f, 1.6f);
+		start = cam.position;
+		Play.Do("hold q", "wait 1", "release q", "wait 3");
+		Assert.True(cam.position.y > start.y + 2);
+		flyCam fly = Play.Get<flyCam>("Camera Trailer");
+		Play.Do("press u");
+		Assert.Equal(4.05f, fly.reactivity, 3);
+		Play.Do("press i");
+		Assert.Equal(4f, fly.reactivity, 3);
+		Play.Do("hold backspace", "press f", "release backspace");
+		Assert.False(trailer.enabled || sky.enabled || flyCam.active);
+	}
+
+	[Fact]
+	public void Screenshot()
+	{
+		Play.Start(forests);
+		Play.Do("wait 1");
+		string dir = System.IO.Directory.CreateTempSubdirectory().FullName, cwd = System.IO.Directory.GetCurrentDirectory(), home = System.Environment.GetEnvironmentVariable("HOME");
+		System.IO.Directory.SetCurrentDirectory(dir);
+		System.Environment.SetEnvironmentVariable("HOME", dir);
+		try
+		{
+			Transform gauge = Play.Find("air gauge").transform;
+			float height = gauge.position.y;
+			Play.Do("press f2");
+			Assert.False(Play.Get<ParticleSystemRenderer>("surrenderPrtkl").enabled);
+			Assert.False(Play.Get<ParticleSystemRenderer>("tuto Particle System").enabled);
+			Assert.Equal(height + 10, gauge.position.y, 3);
+			Assert.Empty(System.IO.Directory.GetFiles(dir));
+			Host.Frame();
+			byte[] png = System.IO.File.ReadAllBytes(System.IO.Directory.GetFiles(dir).Single(f => f.Contains("orchids_") && f.EndsWith(".png")));
+			Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
+			Assert.Equal(new byte[] { 0, 0, 5, 0, 0, 0, 2, 208 }, png.Skip(16).Take(8));
+			Host.Frame();
+			Assert.True(Play.Get<ParticleSystemRenderer>("surrenderPrtkl").enabled);
+			Assert.True(Play.Get<ParticleSystemRenderer>("tuto Particle System").enabled);
+			Assert.Equal(height, gauge.position.y, 3);
+		}
+		finally
+		{
+			System.IO.Directory.SetCurrentDirectory(cwd);
+			System.Environment.SetEnvironmentVariable("HOME", home);
+		}
+	}
+
+	[Fact]
+	public void HoldEscapeToQuit()
+	{
+		Play.Start(forests);
+		SpriteRenderer sprite = Play.Get<SpriteRenderer>("escape sprite");
+		Play.Do("hold escape", "wait 1");
+		Assert.Equal(Color.white, sprite.color);
+		Play.Do("release escape", "wait 0.5");
+		Assert.InRange(sprite.color.a, 0.3f, 0.7f);
+		Play.Do("hold escape", "wait 3.9");
+		Assert.False(Host.QuitRequested);
+		Play.Do("wait 0.2");
+		Assert.True(Host.QuitRequested);
+	}
+
+	[Fact]
+	public void LieDownSpot()
+	{
+		Play.Start(forests);
+		Play.WakeUp();
+		Transform player = Play.Find("character_pathfinder").transform, spot = Play.Find("lie-down spot").transform;
+		Material gauge() => Play.Get<ParticleSystemRenderer>("gauge particles").sharedMaterial;
+		Play.Do("hold mouse1");
+		Assert.True(Play.Until(() => Vector3.Distance(player.position, spot.position) < 0.8f, 5));
+		Play.Do("release mouse1", "wait 2.5");
+		Assert.True(Play.Get<ParticleSystem>("gauge particles").isPlaying);
+		Assert.InRange(gauge().GetFloat("_Cutoff"), 0.4f, 0.6f);
+		// A mouse button starts the fill again.
+		Play.Do("press mouse0");
+		Assert.True(gauge().GetFloat("_Cutoff") > 0.98f);
+		Play.Do("wait 5.2");
+		Assert.Equal(0.01f, gauge().GetFloat("_Cutoff"));
+		Assert.True(Play.Get<Animator>("character").bools["lieDown"]);
+		Assert.Contains("lieDown 0", Play.Get<Animator>("character").triggers);
+		Assert.True(Play.Get<stickTo>("character_pathfinder").lyingDown);
+		Assert.True(Vector3.Distance(player.position, spot.position) < 0.01f);
+		// Walking away clears it.
+		Play.Do("hold mouse0", "wait 3", "release mouse0");
+		Assert.False(Play.Get<stickTo>("character_pathfinder").lyingDown);
+		Assert.Equal(1f, gauge().GetFloat("_Cutoff"));
+		Assert.False(Play.Get<ParticleSystem>("gauge particles").isPlaying);
+	}
+
+	[Fact]
+	public void TerrainDisplacement()
+	{
+		Play.Start(forests);
+		System.Reflection.FieldInfo done = typeof(displaceVertices).GetField("isDone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		done.SetValue(null, false);
+		Host.Begin(1);
+		Levels.Register(Play.url);
+		Host.LoadLevel(0);
+		GameObject first = GameObject.Find("terrain");
+		Mesh mesh = first.GetComponent<MeshFilter>().sharedMesh;
+		Vector3[] before = mesh.vertices;
+		try
+		{
+			Host.Frame();
+			Assert.Equal(11, first.layer);
+			Assert.True(first == null);
+			GameObject second = GameObject.Find("terrain");
+			Assert.Same(mesh, second.GetComponent<MeshCollider>().sharedMesh);
+			Vector3[] after = mesh.vertices;
+			for (int i = 0; i < before.Length; i += 37)
+				Assert.True(before[i] + Vector3.forward * Mathf.PerlinNoise(before[i].x / 10, before[i].y / 10) == after[i]);
+			Assert.Contains(after, v => v.z > 0.5f);
+			Assert.Equal(0, Application.loadedLevel);
+		}
+		finally
+		{
+			mesh.vertices = before;
+			done.SetValue(null, true);
+		}
+	}
+
+	[Fact]
+	public void WalkerLevel()
+	{
+		Play.Start(forests);
+		Play.Do("load 1");
+		Transform agent = Play.Find("walker agent").transform, walker = Play.Find("walker").transform;
+		Play.Do("wait 2");
+		Assert.InRange(agent.position.z, 6, 7.5f);
+		Assert.Equal(0f, agent.position.y, 3);
+		Play.Do("hold mouse0", "wait 0.3");
+		Assert.True(Quaternion.Angle(walker.localRotation, Quaternion.identity) > 1);
+		Play.Do("release mouse0", "wait 0.1");
+		Assert.True(Quaternion.Angle(walker.localRotation, Quaternion.identity) < 0.01f);
+		Play.Do("press return");
+		Transform helmet = Play.Find("helmet_glass").transform;
+		Assert.Null(helmet.parent);
+		Assert.False(helmet.GetComponent<Rigidbody>().isKinematic);
+		Assert.Single(Play.Uploads("addtrail"));
+		Play.Do("wait 0.3");
+		Assert.Null(walker.parent);
+		Assert.False(agent.GetComponent<NavMeshAgent>().enabled);
+		Vector3 place = walker.position;
+		Play.Do("wait 1");
+		Assert.Equal("0,0," + Mathf.Round(place.z), Play.Field(Play.Uploads("addforest").Single(), "forestcoord"));
+	}
+
+	[Fact]
+	public void PublicCallsSentAsHostEvents()
+	{
+		Play.Start(new[] { "10,2,10" });
+		Play.WakeUp();
+		Material batched = Play.Get<batchtrees>("batcher").batchedMat;
+		MeshRenderer[] leaves = Object.FindObjectsOfType<MeshRenderer>().Where(r => r.sharedMaterial == batched).ToArray();
+		Assert.NotEmpty(leaves);
+		Play.Do("send batcher MEGABATCH");
+		MeshFilter chunk = Play.Find("batcher").transform.Cast<Transform>().Single(t => t.name == "New Game Object").GetComponent<MeshFilter>();
+		Assert.Equal(leaves.Length * 4, chunk.sharedMesh.vertices.Length);
+		Assert.All(leaves, r => Assert.False(r.gameObject.activeSelf));
+
+		Play.Do("send \"extra camera\" moveTo endCamPosition", "wait 3");
+		Assert.True(Vector3.Distance(Play.Find("extra camera").transform.position, Play.Find("endCamPosition").transform.position) < 0.5f);
+
+		MeshRenderer spaghetti = Play.Get<MeshRenderer>("spaghetti");
+		Assert.False(spaghetti.enabled);
+		Play.Do("send spaghetti startGrowing", "wait 1");
+		Assert.True(spaghetti.enabled);
+		Assert.InRange(spaghetti.sharedMaterial.GetFloat("_progression"), 0.4f, 0.6f);
+
+		// Sent away from the spot, a fill is cleared on the next frame.
+		Material gauge = Play.Get<ParticleSystemRenderer>("gauge particles").sharedMaterial;
+		Assert.Equal(0f, gauge.GetFloat("_Cutoff"));
+		Play.Do("send \"lie-down spot\" startFill", "wait 0.1");
+		Assert.Equal(1f, Play.Get<ParticleSystemRenderer>("gauge particles").sharedMaterial.GetFloat("_Cutoff"));
+
+		Transform body = Play.Find("character_pathfinder").transform;
+		Assert.True(Quaternion.Angle(body.localRotation, Quaternion.identity) > 0.1f);
+		Play.Do("send character_pathfinder resetAlign", "wait 1.1");
+		Assert.True(Quaternion.Angle(body.localRotation, Quaternion.identity) < 0.01f);
+
+		Play.Do("load 1", "wait 1", "send walker die");
+		Transform walker = Play.Find("walker").transform;
+		Assert.Null(walker.parent);
+		Assert.False(Play.Get<NavMeshAgent>("walker agent").enabled);
+		Assert.True(walker.GetComponent<BoxCollider>().enabled);
+		Assert.False(walker.GetComponent<Rigidbody>().isKinematic);
+		Assert.False(walker.GetComponent<walkAnim>().enabled);
+	}
+
+	[Fact]
+	public void AmbientMotion()
+	{
+		Play.Start(forests);
+		Transform worm = Play.Find("desert worm").transform, mill = Play.Find("windmill").transform;
+		Play.Do("wait 1");
+		Assert.NotEqual(new Vector3(0, 5, 0), worm.position);
+		Vector3 scale = worm.localScale;
+		Quaternion wormTurn = worm.rotation, millTurn = mill.rotation;
+		Play.Do("wait 1");
+		Assert.NotEqual(scale, worm.localScale);
+		Assert.InRange(Quaternion.Angle(wormTurn, worm.rotation), 4.5f, 5.5f);
+		Assert.InRange(Quaternion.Angle(millTurn, mill.rotation), 29, 31);
+		AudioSource cricket = Play.Get<AudioSource>("cricket");
+		Assert.True(cricket.isPlaying);
+		Assert.InRange(cricket.pitch, 0.9f, 1.05f);
+		Assert.NotEqual(1f, cricket.pitch);
+
+		Transform end = (Transform)Object.Instantiate(Play.Get<animControl>("character").endWormPrefab, new Vector3(0, 1, 0), Quaternion.identity);
+		Play.Do("wait 1");
+		Assert.True(end.position.y > 2);
+		Play.Do("wait 15");
+		Assert.InRange(end.GetChild(0).GetComponent<TrailRenderer>().sharedMaterial.GetFloat("_opa"), 0.8f, 1);
+		Play.Do("wait 14.1");
+		Assert.True(end == null);
+
+		// Started again, the ending fade pauses its particles after its time.
+		ParticleSystem fade = Play.Get<ParticleSystem>("ending fade");
+		fade.Play();
+		Play.Do("send \"ending fade\" Start", "wait 3.9");
+		Assert.True(fade.isPlaying);
+		Play.Do("wait 0.2");
+		Assert.True(fade.paused);
+	}
 }
