@@ -190,9 +190,11 @@ public static class Levels
 
 		generateForest gf = forest.AddComponent<generateForest>();
 		gf.instantGrowth = !growing;
+		// The templates wait well below the forest, out of the way of its rays.
 		gf.tree = Tree("tree", forest.transform, !growing, bark, batched).transform;
+		gf.tree.localPosition = Vector3.up * -50;
 
-		GameObject tall = Make("tall thing", forest.transform);
+		GameObject tall = Make("tall thing", forest.transform, 0, -50, 0);
 		tall.AddComponent<growSticks>();
 		GameObject tallA = Part("tall A", tall.transform, bark);
 		CapsuleCollider capsule = tallA.AddComponent<CapsuleCollider>();
@@ -202,14 +204,14 @@ public static class Levels
 		Part("tall B", tall.transform, bark);
 		gf.tallThing = tall.transform;
 
-		GameObject stick = Make("stick", forest.transform);
+		GameObject stick = Make("stick", forest.transform, 0, -50, 0);
 		stick.AddComponent<growSticks>();
 		GameObject stickA = Part("stick A", stick.transform, bark);
 		Sphere(stickA, 0.3f).gameObject.layer = 18;
 		Part("stick B", stick.transform, bark);
 		gf.stick = stick.transform;
 
-		GameObject bush = Make("bush", forest.transform);
+		GameObject bush = Make("bush", forest.transform, 0, -50, 0);
 		GameObject bushes = Make("bushes", bush.transform);
 		bushes.AddComponent<keepOnlyOneChild>().active = false;
 		foreach (string variant in new[] { "bush A", "bush B" })
@@ -221,7 +223,7 @@ public static class Levels
 		}
 		gf.bush = bush.transform;
 
-		GameObject floating = Make("floating", forest.transform);
+		GameObject floating = Make("floating", forest.transform, 0, -50, 0);
 		floating.AddComponent<createFloating>();
 		floating.AddComponent<translateOnStart>();
 		floating.AddComponent<randomRotateOnStart>();

@@ -87,6 +87,10 @@ public class JobTests
 		Play.Do("wait 2", "press mouse0", "wait 4.2");
 		generateFootsteps[] trails = Object.FindObjectsOfType<generateFootsteps>();
 		Assert.Equal(2, trails.Length);
+		// Each kind keeps its own reply: the trails do not overwrite the forests'.
+		HSController hs = Play.Get<HSController>("HSController");
+		Assert.Equal("1,1,1;0,0,0;2,1,2\n3,1,3;4,1,4;", hs.compiledCoords_trails);
+		Assert.Equal(string.Join("\n", forests), hs.compiledCoords);
 		Assert.Equal(new[] { new Vector3(1, 1, 1), new Vector3(2, 1, 2) }, trails[0].positions);
 		Assert.Equal(new[] { new Vector3(3, 1, 3), new Vector3(4, 1, 4) }, trails[1].positions);
 		ParticleSystem steps = trails[0].GetComponent<ParticleSystem>();
@@ -103,6 +107,9 @@ public class JobTests
 		Play.Start(forests, bodies: new[] { "5,3,-5" });
 		Play.Do("wait 2", "press mouse0", "wait 4.2");
 		Transform corpse = Object.FindObjectOfType<deadBodAlign>().transform;
+		HSController hs = Play.Get<HSController>("HSController");
+		Assert.Equal(new[] { "5,3,-5" }, hs.coordsAsStringsArray_bodies);
+		Assert.Equal(forests, hs.coordsAsStringsArray);
 		Assert.True(Physics.Raycast(new Vector3(5, 10, -5), -Vector3.up, out RaycastHit ground));
 		Assert.Equal("terrain", ground.collider.tag);
 		Assert.True(ground.point == corpse.position);
