@@ -255,7 +255,7 @@ public class JobTests
 		Play.Do("wait 1");
 		Assert.True(Vector3.Distance(stop, player.position) < 0.05f);
 		Assert.InRange(Play.FromSpawn(player.position).z, 25.5f, 26.25f);
-		Assert.True(Vector3.Dot(body.forward, Vector3.forward) > 0.95f);
+		Assert.True(Vector3.Angle(body.forward, Vector3.forward) < 20);
 		var steps = Play.Get<recordFootstepsPositions>("footprints").positions;
 		Assert.Equal(10, steps.Count);
 		Assert.All(steps, p => Assert.True(Mathf.Abs(p.z * 10 - Mathf.Round(p.z * 10)) < 1e-3f));
@@ -263,7 +263,7 @@ public class JobTests
 
 		// Backwards: the body turns round, and looking back against it slows the walk.
 		Play.Do("release mouse0", "hold mouse1", "wait 3");
-		Assert.True(Vector3.Dot(body.forward, Vector3.forward) < -0.9f);
+		Assert.True(Vector3.Angle(body.forward, Vector3.forward) > 155);
 		Assert.True(drifter.cameraSpeedMultiplier < 0.75f);
 		Assert.True(player.position.z < stop.z - 0.5f);
 	}
@@ -453,7 +453,7 @@ public class JobTests
 		Assert.True(Play.Get<ParticleSystem>("end screen").isPlaying);
 	}
 
-	static float Flat(Vector3 v) { return new Vector2(v.x, v.z).magnitude; }
+	static float Flat(Vector3 v) { return Vector2.Distance(new Vector2(v.x, v.z), Vector2.zero); }
 
 	[Fact]
 	public void Music()

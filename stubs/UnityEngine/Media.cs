@@ -315,7 +315,7 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public DepthTextureMode depthTextureMode;
-		public float fieldOfView = 60;
+		internal float fieldOfView = 60;
 		RenderTexture source, destination;
 
 		public int pixelHeight { get { return Host.ScreenHeight; } }

@@ -114,12 +114,11 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 
 		internal override bool Core(out Vector3 a, out Vector3 b, out float r)
 		{
-			a = b = transform.TransformPoint(center);
+			a = b = transform.position;
 			Vector3 s = transform.lossyScale;
 			r = radius * Math.Max(MaxAbs(s.x, s.y), Math.Abs(s.z));
 			return true;
@@ -176,18 +175,17 @@ namespace UnityEngine
 
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2;
 
-		internal override bool Core(out Vector3 a, out Vector3 b, out float r) { return Capsule(transform, center, radius, height, out a, out b, out r); }
+		internal override bool Core(out Vector3 a, out Vector3 b, out float r) { return Capsule(transform, radius, height, out a, out b, out r); }
 
-		internal static bool Capsule(Transform t, Vector3 center, float radius, float height, out Vector3 a, out Vector3 b, out float r)
+		internal static bool Capsule(Transform t, float radius, float height, out Vector3 a, out Vector3 b, out float r)
 		{
 			Vector3 s = t.lossyScale;
 			r = radius * MaxAbs(s.x, s.z);
 			float half = Math.Max(0, height / 2 * Math.Abs(s.y) - r);
-			Vector3 c = t.TransformPoint(center), up = t.rotation * Vector3.up;
+			Vector3 c = t.position, up = t.rotation * Vector3.up;
 			a = c + up * half; b = c - up * half;
 			return true;
 		}
@@ -210,12 +208,11 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
 		void Frame(out Vector3 c, out Vector3[] axes, out Vector3 half)
 		{
-			c = transform.TransformPoint(center);
+			c = transform.position;
 			Quaternion q = transform.rotation;
 			axes = new[] { q * Vector3.right, q * Vector3.up, q * Vector3.forward };
 			Vector3 s = transform.lossyScale;
@@ -377,12 +374,11 @@ namespace UnityEngine
 	// A capsule that Move carries over the ground: it stops on the first solid surface below.
 	public class CharacterController : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		public float height = 2;
 		public bool isGrounded { get; private set; }
 
-		internal override bool Core(out Vector3 a, out Vector3 b, out float r) { return CapsuleCollider.Capsule(transform, center, radius, height, out a, out b, out r); }
+		internal override bool Core(out Vector3 a, out Vector3 b, out float r) { return CapsuleCollider.Capsule(transform, radius, height, out a, out b, out r); }
 
 		internal override bool Ray(Vector3 o, Vector3 d, out float t, out Vector3 normal)
 		{
@@ -403,7 +399,7 @@ namespace UnityEngine
 		{
 			if (!enabled) return;
 			transform.position = transform.position + motion;
-			Vector3 c = transform.TransformPoint(center);
+			Vector3 c = transform.position;
 			float half = height / 2 * Math.Abs(transform.lossyScale.y);
 			isGrounded = false;
 			if (Physics.Cast(c, -Vector3.up, float.MaxValue, Physics.DefaultRaycastLayers, false, out RaycastHit hit) && hit.point.y >= c.y - half - 1e-3f)
@@ -419,8 +415,8 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
-		public bool useGravity = true;
-		public float mass = 1;
+		internal bool useGravity = true;
+		internal float mass = 1;
 		public float drag;
 		public float angularDrag = 0.05f;
 		internal Vector3 velocity, angularVelocity;
@@ -448,7 +444,7 @@ namespace UnityEngine
 	// Walks straight to its destination, following the ground below.
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f;
+		internal float speed = 3.5f;
 		Vector3 destination;
 		bool hasDestination;
 
@@ -464,7 +460,7 @@ namespace UnityEngine
 			Vector3 p = transform.position + flat.normalized * step;
 			if (Physics.Cast(p + Vector3.up * 2, -Vector3.up, float.MaxValue, Physics.DefaultRaycastLayers, false, out RaycastHit hit)) p.y = hit.point.y;
 			transform.position = p;
-			transform.rotation = Quaternion.LookRotation(flat);
+			transform.rotation = Quaternion.LookRotation(flat, Vector3.up);
 		}
 
 		public override string ToString() { return base.ToString() + " destination=" + destination; }
