@@ -90,13 +90,26 @@ namespace UnityEngine
 
 		internal bool Live { get { return enabled && !destroyed && gameObject.inScene && gameObject.activeInHierarchy; } }
 
-		// Distance along the unit direction d to the surface, for a ray that starts outside.
-		internal abstract bool Ray(Vector3 o, Vector3 d, out float t, out Vector3 normal);
-		// Distance from p to the shape (negative inside a solid); values past 'within' may be rough.
-		internal abstract float Distance(Vector3 p, float within);
-		internal abstract void Bounds(out Vector3 min, out Vector3 max);
-		// Spheres and capsules: the segment at their core and its radius.
+		// Spheres and capsules: the segment at their core and its radius. The three queries below
+		// are theirs; boxes and meshes give their own.
 		internal virtual bool Core(out Vector3 a, out Vector3 b, out float r) { a = b = Vector3.zero; r = 0; return false; }
+
+		// Distance along the unit direction d to the surface, for a ray that starts outside.
+		internal virtual bool Ray(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+		{
+			Core(out Vector3 a, out Vector3 b, out float r);
+			return SphereCollider.CapsuleRay(o, d, a, b, r, out t, out normal);
+		}
+
+		// Distance from p to the shape (negative inside a solid); values past 'within' may be rough.
+		internal virtual float Distance(Vector3 p, float within) { Core(out Vector3 a, out Vector3 b, out float r); return SegmentDistance(p, a, b, out _) - r; }
+
+		internal virtual void Bounds(out Vector3 min, out Vector3 max)
+		{
+			Core(out Vector3 a, out Vector3 b, out float r);
+			min = new Vector3(Math.Min(a.x, b.x) - r, Math.Min(a.y, b.y) - r, Math.Min(a.z, b.z) - r);
+			max = new Vector3(Math.Max(a.x, b.x) + r, Math.Max(a.y, b.y) + r, Math.Max(a.z, b.z) + r);
+		}
 
 		protected static float MaxAbs(float a, float b) { return Math.Max(Math.Abs(a), Math.Abs(b)); }
 
@@ -122,20 +135,6 @@ namespace UnityEngine
 			Vector3 s = transform.lossyScale;
 			r = radius * Math.Max(MaxAbs(s.x, s.y), Math.Abs(s.z));
 			return true;
-		}
-
-		internal override bool Ray(Vector3 o, Vector3 d, out float t, out Vector3 normal)
-		{
-			Core(out Vector3 c, out _, out float r);
-			return CapsuleRay(o, d, c, c, r, out t, out normal);
-		}
-
-		internal override float Distance(Vector3 p, float within) { Core(out Vector3 c, out _, out float r); return (p - c).magnitude - r; }
-
-		internal override void Bounds(out Vector3 min, out Vector3 max)
-		{
-			Core(out Vector3 c, out _, out float r);
-			min = c - Vector3.one * r; max = c + Vector3.one * r;
 		}
 
 		// The first hit of a ray on a capsule (a sphere when a == b), after Inigo Quilez's method.
@@ -188,21 +187,6 @@ namespace UnityEngine
 			Vector3 c = t.position, up = t.rotation * Vector3.up;
 			a = c + up * half; b = c - up * half;
 			return true;
-		}
-
-		internal override bool Ray(Vector3 o, Vector3 d, out float t, out Vector3 normal)
-		{
-			Core(out Vector3 a, out Vector3 b, out float r);
-			return SphereCollider.CapsuleRay(o, d, a, b, r, out t, out normal);
-		}
-
-		internal override float Distance(Vector3 p, float within) { Core(out Vector3 a, out Vector3 b, out float r); return SegmentDistance(p, a, b, out _) - r; }
-
-		internal override void Bounds(out Vector3 min, out Vector3 max)
-		{
-			Core(out Vector3 a, out Vector3 b, out float r);
-			min = new Vector3(Math.Min(a.x, b.x) - r, Math.Min(a.y, b.y) - r, Math.Min(a.z, b.z) - r);
-			max = new Vector3(Math.Max(a.x, b.x) + r, Math.Max(a.y, b.y) + r, Math.Max(a.z, b.z) + r);
 		}
 	}
 
@@ -379,21 +363,6 @@ namespace UnityEngine
 		public bool isGrounded { get; private set; }
 
 		internal override bool Core(out Vector3 a, out Vector3 b, out float r) { return CapsuleCollider.Capsule(transform, radius, height, out a, out b, out r); }
-
-		internal override bool Ray(Vector3 o, Vector3 d, out float t, out Vector3 normal)
-		{
-			Core(out Vector3 a, out Vector3 b, out float r);
-			return SphereCollider.CapsuleRay(o, d, a, b, r, out t, out normal);
-		}
-
-		internal override float Distance(Vector3 p, float within) { Core(out Vector3 a, out Vector3 b, out float r); return SegmentDistance(p, a, b, out _) - r; }
-
-		internal override void Bounds(out Vector3 min, out Vector3 max)
-		{
-			Core(out Vector3 a, out Vector3 b, out float r);
-			min = new Vector3(Math.Min(a.x, b.x) - r, Math.Min(a.y, b.y) - r, Math.Min(a.z, b.z) - r);
-			max = new Vector3(Math.Max(a.x, b.x) + r, Math.Max(a.y, b.y) + r, Math.Max(a.z, b.z) + r);
-		}
 
 		public void Move(Vector3 motion)
 		{
