@@ -179,7 +179,7 @@ public static class Levels
 	{
 		string inner = growing ? "growForest 1" : "instantForest 1";
 		GameObject root = Make(growing ? "growForest" : "instantForest");
-		root.AddComponent<forestGrowth>().firstTime = growing;
+		root.AddComponent<forestGrowth>();
 		if (growing) root.AddComponent<uploadForest>();
 		GameObject forest = Make(inner, root.transform);
 		Material bark = Mat("bark");
@@ -360,7 +360,7 @@ public static class Levels
 		// The spawn point, moved by computeSpawnPosition with the player and the course around it.
 		// Local y -3 is the ground there.
 		GameObject spawn = Make("spawnPosition", null, 0, 3, 0);
-		computeSpawnPosition compute = spawn.AddComponent<computeSpawnPosition>();
+		spawn.AddComponent<computeSpawnPosition>();
 		GameObject player = Make("VanillaPlayer", spawn.transform, 0, -2, 0);
 		CharacterController controller = player.AddComponent<CharacterController>();
 		controller.radius = 0.3f;
@@ -641,7 +641,6 @@ public static class Levels
 		GameObject lone = Tree("lone tree", null, false, Mat("bark"), Mat("leaves"));
 		lone.transform.position = new Vector3(-40, 1, 40);
 		lone.AddComponent<addTreeOnInstantiate>();
-		compute.radius = 50;
 	}
 
 	// Elements that show themselves when the player idles near them.
