@@ -69,6 +69,7 @@ namespace UnityEngine
 		{
 			AudioSource c = (AudioSource)base.Copy();
 			c.oneShots = new List<KeyValuePair<AudioClip, float>>();
+			c.awake = false;
 			return c;
 		}
 
@@ -100,6 +101,13 @@ namespace UnityEngine
 		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) if (p.playing) { p.playing = false; p.paused = true; } }
 		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = p.paused = false; p.stoppedAt = Time.time; } }
 		public void Clear(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.alive = false; }
+
+		internal override Component Copy()
+		{
+			ParticleSystem c = (ParticleSystem)base.Copy();
+			c.awake = false;
+			return c;
+		}
 
 		// Stopped particles live out their lifetime.
 		public bool IsAlive() { return alive && (playing || paused || Time.time - stoppedAt < startLifetime); }
