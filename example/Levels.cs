@@ -492,7 +492,7 @@ public static class Levels
 		GameObject gaugeParticles = Make("gauge particles", spot.transform);
 		Particles(gaugeParticles, true);
 		Particles(Make("gauge sparkles", gaugeParticles.transform));
-		Floor("forest floor", spawn.transform, 0, -2.1f, -14, 10).AddComponent<terrainSpeedAffect>();
+		Floor("forest floor", spawn.transform, 0, -2.5f, -14, 10).AddComponent<terrainSpeedAffect>();
 
 		GameObject far = Make("distant flowers", spawn.transform, 0, -2, 35);
 		far.AddComponent<hideWhenFarAway>();

@@ -7,6 +7,9 @@ public class JobTests
 {
 	static readonly string[] forests = { "10,2,10", "-12,2,5", "20,2,-15" };
 
+	// The world of the README's start (seed 1, as every test).
+	static void StartReadmeWorld() { Play.Start(new[] { "10,2,10", "-20,0,15" }, new[] { "1,1,1;2,1,2;3,1,3" }, new[] { "5,3,-5" }); }
+
 	[Fact]
 	public void TitleToIntro()
 	{
@@ -237,7 +240,7 @@ public class JobTests
 	[Fact]
 	public void Walking()
 	{
-		Play.Start(forests);
+		StartReadmeWorld();
 		Play.WakeUp();
 		Transform player = Play.Find("VanillaPlayer").transform, body = Play.Find("character_pathfinder").transform;
 		FirstPersonDrifter drifter = Play.Get<FirstPersonDrifter>("VanillaPlayer");
@@ -266,6 +269,16 @@ public class JobTests
 		Assert.True(Vector3.Angle(body.forward, Vector3.forward) > 155);
 		Assert.True(drifter.cameraSpeedMultiplier < 0.75f);
 		Assert.True(player.position.z < stop.z - 0.5f);
+		// Forest ground, behind the spawn point, halves the step (the air is topped up for the way).
+		Play.Get<air>("air gauge").currentAir = 30;
+		Vector3 last = player.position;
+		Play.Do("wait 0.5");
+		float outside = Flat(player.position - last);
+		Assert.True(Play.Until(() => Play.Get<musicManager>("Main Camera").isInForest, 30));
+		Play.Do("wait 1");
+		last = player.position;
+		Play.Do("wait 0.5");
+		Assert.InRange(Flat(player.position - last) / outside, 0.45f, 0.55f);
 	}
 
 	[Fact]
@@ -458,27 +471,20 @@ public class JobTests
 	[Fact]
 	public void Music()
 	{
-		Play.Start(forests);
+		StartReadmeWorld();
 		Play.WakeUp();
 		musicManager music = Play.Get<musicManager>("Main Camera");
 		Transform player = Play.Find("VanillaPlayer").transform;
-		Play.Do("hold mouse1", "wait 1.5");
-		Vector3 last = player.position;
-		Play.Do("wait 0.5");
-		float outside = Flat(player.position - last);
+		Play.Do("hold mouse1", "wait 2");
 		Assert.True(Play.Until(() => music.isInForest, 15));
 		Host.Frame();
 		Assert.Equal("desert intro", music.desertMusic.clip.name);
 		Assert.True(music.desertMusic.isPlaying);
 		Assert.Equal("forest loop 1", music.forestMusic.clip.name);
 		Assert.True(music.forestMusic.isPlaying && music.forestMusicAdditional.isPlaying);
-		// Forest ground halves the walk.
 		Play.Do("wait 1");
-		last = player.position;
-		Play.Do("wait 0.5");
-		Assert.InRange(Flat(player.position - last) / outside, 0.45f, 0.55f);
 		Assert.True(music.walkingTruSrc.volume > 0.02f);
-		Play.Do("wait 3.5", "release mouse1");
+		Play.Do("wait 4", "release mouse1");
 		Assert.True(music.isInForest);
 		Assert.True(trackPlayerPos_centralized.hasMovedABit);
 		// Idling long enough in a forest brings the drums in near the end of the loop (the air is

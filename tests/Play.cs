@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using Server;
 using UnityEngine;
 
@@ -13,10 +14,6 @@ using UnityEngine;
 // drives them with the example's commands.
 static class Play
 {
-	// The first load in a process displaces the terrain and loads the level again; it is done
-	// once here, so that every test starts alike whatever the order.
-	static Play() { Program.Start("http://127.0.0.1:1/herbarium/", 1); }
-
 	public static GameServer server;
 	public static StringWriter log;
 	public static string url;
@@ -44,9 +41,12 @@ static class Play
 		}
 		log = new StringWriter();
 		Console.SetOut(log);
-		// A new game: the statics that the game never clears start as in a new process.
+		// A new game: the statics that the game never clears start as in a new process, so that the
+		// first load displaces the terrain and loads the level again, as the example's start does.
 		HSController.isDoneGenerating = false;
 		rotateWithMouse.invertYaxis = -1;
+		typeof(displaceVertices).GetField("isDone", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(Levels).GetField("terrainMesh", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Program.Start(url, 1);
 	}
 
