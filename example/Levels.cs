@@ -164,7 +164,6 @@ public static class Levels
 		ct.growCurve = Rise();
 		ct.treeBaseBranch = Part("base branch", tree.transform, bark, "rootSpawnPoint", "nextBranchSpawnPoint").transform;
 		ct.treeBaseBranch.Find("rootSpawnPoint").localPosition = new Vector3(0, 0.2f, 0);
-		ct.treeBaseBranch.Find("rootSpawnPoint").localRotation = Quaternion.Euler(120, 0, 0);
 		ct.treeBranch = new[] { Part("branch A", tree.transform, bark, "nextBranchSpawnPoint").transform, Part("branch B", tree.transform, bark, "nextBranchSpawnPoint").transform };
 		ct.canopy = new[] { Part("canopy A", tree.transform, leaves).transform, Part("canopy B", tree.transform, leaves).transform };
 		ct.canopy[0].gameObject.AddComponent<wiggleCanopy>();

@@ -170,9 +170,13 @@ public class JobTests
 		{
 			Assert.Contains(tree.Cast<Transform>(), t => t.name == "base branch(Clone)");
 			Assert.Contains(tree.Cast<Transform>(), t => t.name.StartsWith("canopy") || t.name.StartsWith("mini canopy"));
-			Assert.Contains(tree.Cast<Transform>(), t => t.name.StartsWith("root"));
+			// Roots: a chain that ends in an end root.
+			Assert.Contains(tree.Cast<Transform>(), t => t.name == "root(Clone)");
+			Assert.Contains(tree.Cast<Transform>(), t => t.name == "root end(Clone)");
 			Assert.DoesNotContain(tree.Cast<Transform>(), t => t.name == "branch A" || t.name == "canopy A");
 		}
+		// Some chains bifurcate.
+		Assert.Contains(trees, tree => tree.Find("root spawner(Clone)") != null);
 		foreach (Transform stick in forest.Cast<Transform>().Where(t => t.name == "tall thing(Clone)" || t.name == "stick(Clone)"))
 			Assert.Equal(1, stick.childCount);
 		foreach (Transform bush in forest.Cast<Transform>().Where(t => t.name == "bush(Clone)"))
