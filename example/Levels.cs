@@ -276,7 +276,6 @@ public static class Levels
 		GameObject endWormPrefab = Prefab("endWorm", g =>
 		{
 			g.AddComponent<endWorm>();
-			g.AddComponent<rotateAndScale>();
 			Make("trail", g.transform).AddComponent<TrailRenderer>().sharedMaterial = Mat("worm trail");
 		});
 		// What appears where the player idles on marked ground: flowers, a worm and a moth.

@@ -800,6 +800,8 @@ public class JobTests
 		Transform end = (Transform)Object.Instantiate(Play.Get<animControl>("character").endWormPrefab, new Vector3(0, 1, 0), Quaternion.identity);
 		Play.Do("wait 1");
 		Assert.True(end.position.y > 2);
+		endWorm ew = end.GetComponent<endWorm>();
+		Assert.Equal(ew.scaleWobble * Mathf.Sin(Time.time * ew.wobble) + 1, end.localScale.x, 4);
 		Play.Do("wait 15");
 		Assert.InRange(end.GetChild(0).GetComponent<TrailRenderer>().sharedMaterial.GetFloat("_opa"), 0.8f, 1);
 		Play.Do("wait 14.1");
