@@ -457,13 +457,15 @@ public static class Levels
 		Particles(Make("blow 1", blow.transform));
 		Particles(Make("blow 2", blow.transform));
 		anim.blowParticleParent = blow.transform;
-		Particles(Make("KBOOM", character.transform));
+		GameObject kboom = Make("KBOOM", character.transform);
+		Particles(kboom);
 		GameObject worm = Make("worm", character.transform, 0, 0.5f, 0);
 		worm.AddComponent<wormBehaviour>();
 		Make("worm trail", worm.transform).AddComponent<TrailRenderer>().sharedMaterial = Mat("worm");
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject grass = Make("grass burst " + (i + 1), character.transform, 0, -1, 0);
+			// Under KBOOM, which stays where the player stood when the character sinks.
+			GameObject grass = Make("grass burst " + (i + 1), kboom.transform, 0, -1, 0);
 			Renderer(grass, Mat("grass burst")).enabled = false;
 			grass.AddComponent<hideGrassRound>();
 		}

@@ -454,6 +454,7 @@ public class JobTests
 		Assert.Null(Play.Find("KBOOM").transform.parent);
 		Assert.True(Play.Get<ParticleSystem>("KBOOM").isPlaying);
 		Assert.True(Play.Get<MeshRenderer>("grass burst 1").enabled);
+		Assert.Equal(Play.Find("KBOOM").transform.position, Play.Find("grass burst 1").transform.position);
 		Assert.True(helmet.GetComponent<Rigidbody>().drag > 50);
 		musicManager music = Play.Get<musicManager>("Main Camera");
 		Assert.True(music.isAForest);
