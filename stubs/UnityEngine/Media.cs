@@ -38,7 +38,6 @@ namespace UnityEngine
 		public int priority = 128;
 		public float time;
 		bool playing;
-		internal List<KeyValuePair<AudioClip, float>> oneShots = new List<KeyValuePair<AudioClip, float>>();
 		internal string lastOneShot;
 		internal bool awake;
 
@@ -50,14 +49,12 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip oneShot)
 		{
 			if (oneShot == null) return;
-			oneShots.Add(new KeyValuePair<AudioClip, float>(oneShot, oneShot.length));
 			lastOneShot = oneShot.name;
 		}
 
 		// The playback position moves with the pitch; a clip that does not loop ends.
 		internal void Advance(float dt)
 		{
-			oneShots = oneShots.Select(s => new KeyValuePair<AudioClip, float>(s.Key, s.Value - dt * pitch)).Where(s => s.Value > 0).ToList();
 			if (!playing || !enabled) return;
 			time += dt * pitch;
 			if (time < clip.length) return;
@@ -68,7 +65,6 @@ namespace UnityEngine
 		internal override Component Copy()
 		{
 			AudioSource c = (AudioSource)base.Copy();
-			c.oneShots = new List<KeyValuePair<AudioClip, float>>();
 			c.awake = false;
 			return c;
 		}
@@ -76,7 +72,7 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return base.ToString() + " clip=" + (clip == null ? "none" : clip.name) + " playing=" + playing + " time=" + Text.F(time) + " volume=" + Text.F(volume) +
-				" pitch=" + Text.F(pitch) + " loop=" + loop + " sounding=[" + string.Join(", ", oneShots.Select(s => s.Key.name)) + "] lastOneShot=" + (lastOneShot ?? "none");
+				" pitch=" + Text.F(pitch) + " loop=" + loop + " lastOneShot=" + (lastOneShot ?? "none");
 		}
 	}
 
@@ -227,7 +223,6 @@ namespace UnityEngine
 	{
 		internal Vector3[] verts = new Vector3[0];
 		internal int[] tris = new int[0];
-		internal Vector3[] normals = new Vector3[0];
 		Vector3 boundsMin, boundsMax;
 		bool boundsValid;
 
@@ -240,16 +235,8 @@ namespace UnityEngine
 
 		internal MeshTree Tree { get { return tree ?? (tree = new MeshTree(verts, tris)); } }
 
-		public void RecalculateNormals()
-		{
-			normals = new Vector3[verts.Length];
-			for (int i = 0; i + 2 < tris.Length; i += 3)
-			{
-				Vector3 n = Vector3.Cross(verts[tris[i + 1]] - verts[tris[i]], verts[tris[i + 2]] - verts[tris[i]]);
-				for (int k = 0; k < 3; k++) normals[tris[i + k]] += n;
-			}
-			for (int i = 0; i < normals.Length; i++) normals[i] = normals[i].normalized;
-		}
+		// Shading is the renderer's part.
+		public void RecalculateNormals() { }
 
 		public void RecalculateBounds()
 		{

@@ -265,12 +265,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		bool isEnabled = true;
-		public bool enabled
-		{
-			get { return isEnabled; }
-			set { if (isEnabled != value) { isEnabled = value; if (value) Host.Enabled(this); } }
-		}
+		public bool enabled { get; set; } = true;
 		public override string ToString() { return "enabled=" + enabled; }
 	}
 

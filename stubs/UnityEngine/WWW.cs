@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public string text { get; private set; } = "";
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
 
 		public WWW(string url)
 		{
