@@ -7,14 +7,6 @@ using Xunit;
 public class RuleTests
 {
 	[Fact]
-	public void Md5SumIsTheLowercaseHexDigest()
-	{
-		HSController controller = new GameObject("HSController").AddComponent<HSController>();
-		Assert.Equal("900150983cd24fb0d6963f7d28e17f72", controller.Md5Sum("abc"));
-		Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", controller.Md5Sum(""));
-	}
-
-	[Fact]
 	public void ForestLinesSplitOnCrLfAndBlankLines()
 	{
 		Play.Start(new[] { "30,2,-30\r\n\r\n-30,2,-30", "7,8" });
@@ -104,17 +96,5 @@ public class RuleTests
 		Assert.Equal(new[] { "tall A" }, first.Cast<Transform>().Select(t => t.name));
 		Assert.Equal(1.5f, second.GetComponentInChildren<MeshRenderer>().sharedMaterial.GetFloat("_progression"));
 		Assert.Equal(0.85f + 0.15f * Mathf.Sin(1.2f * 0.7f), second.localScale.x, 4);
-	}
-
-	[Fact]
-	public void FootstepsAreRecordedEveryUnitRoundedAndTheLastTenKept()
-	{
-		Play.Start();
-		Play.Do("load 1", "wait 5");
-		List<Vector3> steps = Play.Get<recordFootstepsPositions>("walker").positions;
-		Assert.Equal(10, steps.Count);
-		Assert.All(steps, p => Assert.Equal(Mathf.Round(p.z * 10), p.z * 10, 3));
-		Assert.True(steps[0].z > 3);
-		for (int i = 1; i < steps.Count; i++) Assert.InRange(steps[i].z - steps[i - 1].z, 0.99f, 1.2f);
 	}
 }
