@@ -384,22 +384,20 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public bool isKinematic;
-		internal bool useGravity = true;
-		internal float mass = 1;
 		public float drag;
 		public float angularDrag = 0.05f;
 		internal Vector3 velocity, angularVelocity;
 
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
-		public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
-		public void AddTorque(Vector3 torque) { angularVelocity += torque / mass * Time.fixedDeltaTime; }
+		public void AddForce(Vector3 force) { velocity += force * Time.fixedDeltaTime; }
+		public void AddTorque(Vector3 torque) { angularVelocity += torque * Time.fixedDeltaTime; }
 		public void MovePosition(Vector3 position) { transform.position = position; }
 
 		internal void Step(float dt)
 		{
 			if (isKinematic) return;
-			if (useGravity) velocity += Physics.gravity * dt;
+			velocity += Physics.gravity * dt;
 			velocity *= Mathf.Clamp01(1 - drag * dt);
 			angularVelocity *= Mathf.Clamp01(1 - angularDrag * dt);
 			transform.position = transform.position + velocity * dt;
