@@ -25,9 +25,9 @@ public class batchOneForest : MonoBehaviour
         {
             if (meshholder.sharedMaterial == batchedMat && meshholder.gameObject.active)
             {
-                foreach (Transform tree in meshholder.transform)
+                while (meshholder.transform.childCount > 0)
                 {
-                    tree.parent = meshholder.transform.parent;
+                    meshholder.transform.GetChild(0).parent = meshholder.transform.parent;
                 }
                 meshholder.transform.parent = transform;
             }
@@ -40,7 +40,7 @@ public class batchOneForest : MonoBehaviour
 
     void combine()
     {
-        MeshFilter[] filters = GetComponentsInChildren<MeshFilter>();
+        MeshFilter[] filters = System.Array.FindAll(GetComponentsInChildren<MeshFilter>(), f => f.transform != transform);
         CombineInstance[] combine = new CombineInstance[filters.Length];
 
         for (int i = 0; i < filters.Length; i++)

@@ -14,9 +14,9 @@ public class batchtrees : MonoBehaviour
         {
             if (meshholder.sharedMaterial == batchedMat)
             {
-                foreach(Transform tree in meshholder.transform)
+                while(meshholder.transform.childCount > 0)
                 {
-                    tree.parent = meshholder.transform.parent; 
+                    meshholder.transform.GetChild(0).parent = meshholder.transform.parent; 
                 }
                 meshholder.transform.parent = transform;
             }

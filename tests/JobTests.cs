@@ -197,8 +197,13 @@ public class JobTests
 		// After 30 s the forest's leaves are combined into one mesh.
 		MeshFilter batch = forest.Find("batch").GetComponent<MeshFilter>();
 		Assert.Null(batch.sharedMesh);
+		// A leaf that holds other parts hands every one of them to its own parent first.
+		Transform holder = forest.GetComponentsInChildren<MeshRenderer>().First(r => r.sharedMaterial == batch.GetComponent<batchOneForest>().batchedMat).transform, home = holder.parent;
+		Transform[] held = { new GameObject("held 1").transform, new GameObject("held 2").transform, new GameObject("held 3").transform };
+		foreach (Transform t in held) t.parent = holder;
 		Play.Do("wait 25");
 		Assert.True(batch.sharedMesh.vertices.Length > 0);
+		Assert.All(held, t => Assert.Same(home, t.parent));
 		Assert.All(batch.GetComponentsInChildren<MeshRenderer>().Where(r => r != batch.GetComponent<MeshRenderer>()), r => Assert.False(r.gameObject.activeSelf));
 	}
 
@@ -745,7 +750,11 @@ public class JobTests
 		Material batched = Play.Get<batchtrees>("batcher").batchedMat;
 		MeshRenderer[] leaves = Object.FindObjectsOfType<MeshRenderer>().Where(r => r.sharedMaterial == batched).ToArray();
 		Assert.NotEmpty(leaves);
+		Transform home = leaves[0].transform.parent;
+		Transform[] held = { new GameObject("held 1").transform, new GameObject("held 2").transform, new GameObject("held 3").transform };
+		foreach (Transform t in held) t.parent = leaves[0].transform;
 		Play.Do("send batcher MEGABATCH");
+		Assert.All(held, t => Assert.Same(home, t.parent));
 		MeshFilter chunk = Play.Find("batcher").transform.Cast<Transform>().Single(t => t.name == "New Game Object").GetComponent<MeshFilter>();
 		Assert.Equal(leaves.Length * 4, chunk.sharedMesh.vertices.Length);
 		Assert.All(leaves, r => Assert.False(r.gameObject.activeSelf));
