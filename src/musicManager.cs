@@ -239,8 +239,8 @@ public class musicManager : MonoBehaviour
                 forestMusic.volume = Mathf.Lerp(forestMusic.volume, maxVol, 0.3f * Time.deltaTime);
                 forestMusicAdditional.volume = Mathf.Lerp(forestMusicAdditional.volume, 0f, 0.3f * Time.deltaTime);
 
-                // In this branch the chosen intro plays on forestMusic with looping on, and the
-                // drum layer is only faded toward zero.
+                // In this branch the chosen intro plays once on forestMusic, then the loop follows
+                // when it ends, and the drum layer is only faded toward zero.
                 if (!wasInForest)
                 {
                     if (tune == 1)
@@ -254,7 +254,7 @@ public class musicManager : MonoBehaviour
                         currentForestLoop = forestLoop2;
                     }
                     forestMusic.clip = currentForestIntro;
-                    forestMusic.loop = true;
+                    forestMusic.loop = false;
                     forestMusic.Play();
                     wasInForest = true;
                 }

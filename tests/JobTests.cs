@@ -473,6 +473,7 @@ public class JobTests
 		Assert.Equal(0f, Play.Get<TrailRenderer>("worm trail").sharedMaterial.GetFloat("_opa"));
 		Assert.False(Play.Get<ParticleSystem>("end screen").isPlaying);
 		Play.Do("wait 15");
+		Assert.Equal("forest loop 1", music.forestMusic.clip.name);
 		Play.Do("wait 1");
 		Assert.True(Play.Get<ParticleSystem>("end screen").isPlaying);
 	}
