@@ -55,8 +55,8 @@ public class fireflyBehaviour : MonoBehaviour {
         isHomeing = true;
         float temp = Time.time;
         if (timerFollowed > 15) {
-            timeFollow *= 0.1f * timerFollowed;
-            while (Time.time-temp < timeFollow) {
+            float followFor = timeFollow * 0.1f * timerFollowed;
+            while (Time.time-temp < followFor) {
                 transform.Rotate(transform.up * (0.5f * Mathf.Sin(Time.time * freqChangeDirection * 1.5f) + 1) * speedMove, Space.World);
                 transform.Rotate(transform.right * (0.5f * Mathf.Cos(Time.time * freqChangeDirection * 1.5f) + 1) * speedMove, Space.World);
                 transform.localScale = iniScale * (0.2f * Mathf.Sin(Time.time * wobble) + 1);

@@ -553,6 +553,11 @@ public class JobTests
 		Assert.True(chill != null);
 		Play.Do("wait 7");
 		Assert.True(chill == null);
+
+		// Fireflies followed for over 15 s follow on for a while when hidden, from their set time.
+		Play.Get<air>("air gauge").currentAir = 30;
+		Play.Do("wait 33", "hold mouse0", "wait 0.1", "release mouse0");
+		Assert.All(Object.FindObjectsOfType<fireflyBehaviour>(), f => Assert.Equal(10f, f.timeFollow));
 	}
 
 	[Fact]
