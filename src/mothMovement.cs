@@ -43,7 +43,7 @@ public class mothMovement : MonoBehaviour {
 		// speed jittered ±30%.
 		while (Time.time - temp < timer) {
 			currentDirection = Vector3.Lerp (currentDirection, nextDirection, 10f * Time.deltaTime);
-			transform.Translate (currentDirection * speed * Time.deltaTime * Random.Range (0.7f, 1.3f));
+			transform.Translate (currentDirection * speed * Time.deltaTime * Random.Range (0.7f, 1.3f), Space.World);
 			yield return null;
 		}
 		// Chains the next burst with a fresh duration and heading.

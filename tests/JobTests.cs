@@ -530,6 +530,8 @@ public class JobTests
 		Play.Do("wait 10.2");
 		Transform chill = GameObject.Find("chill elements(Clone)").transform, moth = chill.Find("moth"), worm = chill.Find("forest worm");
 		Vector3 mothStart = moth.position;
+		// Turned round, as the chill elements' random turn may leave it, the moth still wanders round its start.
+		moth.rotation = Quaternion.Euler(0, 180, 0);
 		Play.Do("wait 2.1");
 		Assert.Contains(Play.Find("Main Camera").GetComponents<AudioSource>(), s => s.lastOneShot == "flower appear 1");
 		genericChillDetector[] detectors = Play.Find("idle world").transform.GetComponentsInChildren<genericChillDetector>();
@@ -542,6 +544,7 @@ public class JobTests
 		Assert.True(Play.Get<TrailRenderer>("worm trail").sharedMaterial.GetFloat("_opa") > 0);
 		Assert.True(worm.localScale.x > 1.05f);
 		Assert.NotEqual(mothStart, moth.position);
+		Assert.True(Vector3.Distance(mothStart, moth.position) < 2);
 		Assert.NotEmpty(Object.FindObjectsOfType<fireflyBehaviour>());
 
 		// Moving hides them again; the chill flowers go 10 s later.
