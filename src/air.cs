@@ -39,6 +39,7 @@ public class air : MonoBehaviour {
 	void Update () {
 		if(consume){
 			if(currentAir > 0){
+				float airBefore = currentAir;
 				
 				if(trackPlayerPos_centralized.timeIdle <0.3f){
 					currentAir = currentAir - Time.deltaTime;
@@ -61,14 +62,14 @@ public class air : MonoBehaviour {
 				
 				
 				// Each threshold fires on the frame air passes it: air is below the threshold now
-				// but would be above it with one frame's deltaTime added back. With a base of 30,
-				// the thresholds are 5 and about 1.67.
-				if(currentAir < baseAir/7 && currentAir + Time.deltaTime > baseAir/7){
+				// but was above it before this frame's consumption. With a base of 30, the
+				// thresholds are 5 and about 1.67.
+				if(currentAir < baseAir/7 && airBefore > baseAir/7){
 					fill.material.SetFloat("_alarmBool",1);
 					GameObject.Find("alertParticle").GetComponent<ParticleSystem>().Play();
 
 					alarm.Play();
-				}else if(currentAir <baseAir/18 && currentAir + Time.deltaTime > baseAir/18){
+				}else if(currentAir <baseAir/18 && airBefore > baseAir/18){
 					FindObjectOfType<animControl>().struggle = true;
 					FindObjectOfType<surrenderParticle>().disappear();
 					Camera.main.GetComponent<activateCameraFilters>().activateFilters();

@@ -8,7 +8,7 @@ public class deadBodAlign : MonoBehaviour {
 		if (Physics.Raycast(transform.position + Vector3.up, -Vector3.up, out hit)) {
 			if (hit.collider.tag == "terrain") {
 				transform.position = hit.point;
-				transform.rotation = transform.rotation*Quaternion.FromToRotation(transform.up, hit.normal);
+				transform.rotation = Quaternion.FromToRotation(transform.up, hit.normal)*transform.rotation;
 			}
 		}
 	}

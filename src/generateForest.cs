@@ -50,7 +50,7 @@ public class generateForest : MonoBehaviour
 			{
 				trial -= 1;
 				spawnPos = Vector3.right*forestRadius*0.6f*Mathf.Sin( 0.5f*transform.position.x-transform.position.z + 11+nbTrees + trial);
-				spawnPos= (Quaternion.AngleAxis(Mathf.Sin(transform.position.x+transform.position.z*0.6f +nbTrees + trial)*180, Vector3.up))*spawnPos;
+				spawnPos= (Quaternion.AngleAxis(Mathf.Sin(transform.position.x+transform.position.z*0.6f +nbTrees + trial)*180, Vector3.up))*spawnPos + Vector3.up*5;
 			}
 			if (instantGrowth)
 				yield return null;
@@ -255,7 +255,7 @@ public class generateForest : MonoBehaviour
 		{
 			trial -= 1;
 			spawnPos = Vector3.right*forestRadius*0.6f*Mathf.Sin( 0.5f*transform.position.x-transform.position.z + 11+nbFloating + trial);
-			spawnPos= (Quaternion.AngleAxis(Mathf.Sin(transform.position.x+transform.position.z*0.6f +nbFloating + trial)*180, Vector3.up))*spawnPos;
+			spawnPos= (Quaternion.AngleAxis(Mathf.Sin(transform.position.x+transform.position.z*0.6f +nbFloating + trial)*180, Vector3.up))*spawnPos + Vector3.up*Random.Range(0.5f,2);
 		}
 		
 		Transform floatInstance = Instantiate(floating, transform.position+spawnPos, Quaternion.identity) as Transform;

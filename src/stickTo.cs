@@ -62,9 +62,9 @@ public class stickTo : MonoBehaviour {
 		Vector3 pos = transform.position;
 		while(Time.time - temp < .15f){
 			yield return new WaitForEndOfFrame();
-			// t is twice the elapsed seconds, so within the 0.15 s window it reaches about 0.3
-			// before the final assignments set the end pose.
-			float t = (Time.time-temp)*2;
+			// t is the elapsed share of the 0.15 s window, so it reaches 1 as the final
+			// assignments set the end pose.
+			float t = (Time.time-temp)/.15f;
 			// t*t*(3-2t) is smoothstep, which eases both the start and the end of the move.
 			transform.position = Vector3.Lerp(pos, targetPos, t * t * (3.0f - 2.0f * t));
 			transform.rotation = Quaternion.Lerp(iniRot, rot,t );

@@ -41,7 +41,7 @@ public class takeScreenShot : MonoBehaviour
 
         yield return null;
 
-        Application.CaptureScreenshot(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop) + @"\orchids_" + System.DateTime.Now.Year + "" + System.DateTime.Now.Day + "" + System.DateTime.Now.Hour + "" + System.DateTime.Now.Minute + "" + System.DateTime.Now.Second + ".png", 1);
+        Application.CaptureScreenshot(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop) + @"\orchids_" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png", 1);
         Debug.Log(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop));
 
         yield return null;
