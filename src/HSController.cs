@@ -102,7 +102,7 @@ public class HSController : MonoBehaviour {
 	/// only ever separate components. For example, (1.5, 0, -2) gives "1.5,0,-2".
 	/// </summary>
 	string translateVector3toString(Vector3 source){
-		string _coord = string.Empty+source.x.ToString(CultureInfo.InvariantCulture)+","+source.y.ToString(CultureInfo.InvariantCulture)+","+source.z.ToString(CultureInfo.InvariantCulture);
+		string _coord = source.x.ToString(CultureInfo.InvariantCulture)+","+source.y.ToString(CultureInfo.InvariantCulture)+","+source.z.ToString(CultureInfo.InvariantCulture);
 		Debug.Log("computed position: "+ _coord);
 		return _coord;
 	}

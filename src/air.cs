@@ -81,7 +81,7 @@ public class air : MonoBehaviour {
 				fill.material.SetFloat("_air",currentAir/baseAir);
 				
 				// For example, 12.3 of 30 shows "41%".
-				percentTxt.text = string.Empty+Mathf.Round(100*(currentAir/baseAir))+"%";
+				percentTxt.text = Mathf.Round(100*(currentAir/baseAir))+"%";
 			}else if(!isDead){
 				fill.material.SetFloat("_air", 0);
 				isDead = true;
@@ -132,14 +132,14 @@ public class air : MonoBehaviour {
 			
 			fill.material.SetFloat("_air",currentAir/baseAir*(1.0f - 0.25f* (Time.time - temp)));
 			
-			percentTxt.text = string.Empty+Mathf.Round(100*(currentAir/baseAir)*(1.0f - 0.25f* (Time.time - temp)))+"%";
+			percentTxt.text = Mathf.Round(100*(currentAir/baseAir)*(1.0f - 0.25f* (Time.time - temp)))+"%";
 				
 			yield return null;
 		}
 		
 		indicConso.material.SetFloat("_air",0);
 		fill.material.SetFloat("_air",0);
-		percentTxt.text = string.Empty+"00%";
+		percentTxt.text = "00%";
 		
 		yield return null;
 		

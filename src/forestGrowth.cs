@@ -12,7 +12,7 @@ public class forestGrowth : MonoBehaviour {
             if (Time.time > 20) Debug.Log("flowers collided with " + hit.collider.name);
             if (hit.collider.tag == "terrain") {
                 transform.position = hit.point;
-                if (!(bool)GetComponent<uploadForest>()) {
+                if (!GetComponent<uploadForest>()) {
                     transform.Find("instantForest 1/baseFlowers").LookAt(transform.Find("instantForest 1/baseFlowers").position + hit.normal);
                     transform.Find("instantForest 1/speedModifier").LookAt(transform.Find("instantForest 1/speedModifier").position + hit.normal);
                 } else {
@@ -27,7 +27,7 @@ public class forestGrowth : MonoBehaviour {
                 Debug.Log("flowers collided with lushpack");
                 transform.position = hit.collider.transform.position + Random.insideUnitSphere * 0.1f;
                 transform.Rotate(Vector3.forward * Random.Range(0f,360f), Space.Self);
-                if (!(bool)GetComponent<uploadForest>()) {
+                if (!GetComponent<uploadForest>()) {
                     transform.Find("instantForest 1/baseFlowers").LookAt(transform.Find("instantForest 1/baseFlowers").position + hit.collider.transform.forward);
                     transform.Find("instantForest 1/speedModifier").LookAt(transform.Find("instantForest 1/speedModifier").position + hit.collider.transform.forward);
                 } else {
